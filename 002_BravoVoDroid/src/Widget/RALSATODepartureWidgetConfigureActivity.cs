@@ -1,0 +1,79 @@
+#region Using directives
+
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+using Android.Appwidget;
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms;
+using Android.Widget;
+using Android.Provider;
+using Com.Evletro.Common;
+using Com.Evletro.Common.Database;
+using Com.Evletro.Common.Droid.Database;
+using Com.Evletro.Companion.App.Fragment;
+using Com.Evletro.Common.AppConfig;
+using Com.Evletro.Common.Profile;
+using Com.Evletro.Common.Routing.Fragment;
+using Com.Evletro.Companion.Droid.Fragment;
+using Com.Evletro.Companion.Droid.Template.Page;
+using Com.Evletro.Companion.Droid.Template.View;
+using Com.Evletro.Companion.Controller.Page;
+using Com.Evletro.Companion.Template.Widget;
+using Com.Evletro.Companion.Controller.Widget;
+using Com.Evletro.Companion.Manager;
+using Com.Evletro.Companion.Routing.FastRouting.Result;
+using Com.Evletro.Companion.Template.Page;
+using Com.Evletro.Common.Droid;
+using Com.Evletro.Common.Droid.Helper;
+using Com.Evletro.Common.Droid.Views;
+using Com.Evletro.Companion.Template.Route;
+using StopFinderPage = Com.Evletro.Companion.Template.Page.StopFinderPage;
+
+#endregion
+
+namespace BravoVo.Droid.Widget
+{
+    public class RALSATODepartureWidgetConfigureActivity : Com.Evletro.Companion.Droid.Widget.CompanionDepartureWidgetConfigureActivity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            // Set before the base call, like the startup activity's type.
+            _widgetProviderType = typeof(RALSATODepartureWidget);
+
+            base.OnCreate(savedInstanceState);
+
+            if (!Xamarin.Forms.Forms.IsInitialized)
+            {
+                Forms.SetFlags("FastRenderers_Experimental");
+                Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            }
+
+            App app = new App(true);
+            LoadApplication(app);
+            // The stop finder opens in its widget usage type, so the chosen stop goes to the
+            // widget.
+            app.MainPage = new StopFinderPage(StopFinderPageController.USAGETYPE_POINT_WIDGET);
+
+            // A Canceled result is set first, so if the activity finishes early or the user backs
+            // out, the host discards the new widget.
+            SetResult(Result.Canceled);
+
+            Intent configureIntent = this.Intent;
+            Bundle configureExtras = configureIntent.Extras;
+            // When the extra is absent, this falls back to InvalidAppwidgetId rather than
+            // throwing.
+            _appWidgetId = configureIntent.GetIntExtra(AppWidgetManager.ExtraAppwidgetId, AppWidgetManager.InvalidAppwidgetId);
+
+            // Without a valid id there is no widget to configure, so the activity finishes with
+            // the Canceled result.
+            if (_appWidgetId == AppWidgetManager.InvalidAppwidgetId)
+            {
+                Finish();
+                return;
+            }
+        }
+    }
+}
