@@ -10,7 +10,7 @@ namespace BravoVo.Droid
                  LargeHeap = true,
                  SupportsRtl = true,
                  UsesCleartextTraffic = true)]
-    public class RALSATOApplication : Com.Evletro.Common.Droid.CommonApplication
+    public class RALSATOApplication : Com.Mentz.Common.Droid.CommonApplication
     {
         public RALSATOApplication()
         {

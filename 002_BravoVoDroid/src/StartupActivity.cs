@@ -1,7 +1,7 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using Com.Evletro.Companion.Droid;
+using Com.Mentz.Companion.Droid;
 
 
 namespace BravoVo.Droid
@@ -14,7 +14,7 @@ namespace BravoVo.Droid
               MainLauncher = true,
               NoHistory = true,
               ScreenOrientation = ScreenOrientation.Portrait)]
-    public class StartupActivity : Evletro.Companion.Droid.StartupActivity
+    public class StartupActivity : Mentz.Companion.Droid.StartupActivity
     {
         protected override void OnCreate(Bundle bundle)
         {

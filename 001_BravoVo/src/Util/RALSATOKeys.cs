@@ -1,9 +1,6 @@
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
 using Com.Mentz.Common.Efa.Content;
-using Com.Mentz.Common.Efa.Content.Menu;
-using Com.Mentz.Common.Efa.Content.Menu.Main;
-using Com.Mentz.Common.Efa.Content.Menu.Tariff;
 using Com.Mentz.Common.Util;
 using Com.Mentz.Common.Util.Basic;
 

@@ -59,7 +59,7 @@ namespace BravoVo.Views
 
 			// BorderRadius uses integer division: with the default size of 40 it becomes 13, not
 			// 13.33.
-			var button = new MentzButton(image, MentzButton.ButtonShape.Rounded)
+			var button = new MentzButton(image, MentzButton.ButtonShape.ROUNDED)
 			{
 				FillColor = Color.Transparent,
 				BorderColor = Color.Transparent,

@@ -4,6 +4,7 @@ using Com.Mentz.Common.Util.Helpers;
 using Com.Mentz.Common.Views;
 using Com.Mentz.Companion.Efa.Views.Point;
 using Application = Xamarin.Forms.Application;
+using BravoVo.ViewModels;
 
 namespace BravoVo.Views
 {
@@ -37,9 +38,9 @@ namespace BravoVo.Views
 			// The icon spans two rows so it stays vertically centered beside both name and place
 			// name.
 			icon.SetValue(Grid.RowSpanProperty, 2);
-			// All bindings read from an OdvOverlay, so the BindingContext must be one for these to
+			// All bindings read from an RALSATOOdvViewModel, so the BindingContext must be one for these to
 			// resolve.
-			icon.SetBinding(Image.SourceProperty, nameof(OdvOverlay.IconSource));
+			icon.SetBinding(Image.SourceProperty, nameof(RALSATOOdvViewModel.IconSource));
 			Children.Add(icon);
 
 			Label name = new Label
@@ -50,8 +51,8 @@ namespace BravoVo.Views
 				Style = Application.Current.Resources["LabelMediumStyle"] as Style,
 				LineBreakMode = LineBreakMode.TailTruncation
 			};
-			name.SetBinding(MarginProperty, nameof(OdvOverlay.NameTextMargin));
-			name.SetBinding(Label.TextProperty, nameof(OdvOverlay.NameText));
+			name.SetBinding(MarginProperty, nameof(RALSATOOdvViewModel.NameTextMargin));
+			name.SetBinding(Label.TextProperty, nameof(RALSATOOdvViewModel.NameText));
 			name.SetAutomationProperties("OdvView.Label.PointName");
 			Children.Add(name, 1, 0);
 
@@ -63,15 +64,15 @@ namespace BravoVo.Views
 				Margin = MentzThickness.Thickness(0, 0, 4, 0)
 			};
 			placeName.Style = Application.Current.Resources["LabelSmallStyle"] as Style;
-			placeName.SetBinding(Label.TextProperty, nameof(OdvOverlay.PlaceNameText));
+			placeName.SetBinding(Label.TextProperty, nameof(RALSATOOdvViewModel.PlaceNameText));
 			// When the place name is hidden, its auto row collapses and the name stands alone
 			// beside the icon.
-			placeName.SetBinding(VisualElement.IsVisibleProperty, nameof(OdvOverlay.OdvPlaceNameVisible));
+			placeName.SetBinding(VisualElement.IsVisibleProperty, nameof(RALSATOOdvViewModel.OdvPlaceNameVisible));
 			placeName.SetAutomationProperties("OdvView.Label.PlaceName");
 			Children.Add(placeName, 1, 1);
 
 			View horizontalSeparator = GetHorizontalSeparator();
-			horizontalSeparator.SetBinding(VisualElement.IsVisibleProperty, nameof(OdvOverlay.ShowHorizontalSeparator));
+			horizontalSeparator.SetBinding(VisualElement.IsVisibleProperty, nameof(RALSATOOdvViewModel.ShowHorizontalSeparator));
 			// Add(left, right, top, bottom) with 0, 2, 2, 3 spans both columns in row 2 only.
 			Children.Add(horizontalSeparator, 0, 2, 2, 3);
 		}

@@ -3,31 +3,21 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Com.Evletro.Common.Efa.Views;
-using Com.Evletro.Common.Efa.Views.PersonalArea;
-using Com.Evletro.Common.I18n;
-using Com.Evletro.Common.Url;
-using Com.Evletro.Common.Util;
-using Com.Evletro.Common.Page;
-using Com.Evletro.Common.Gateway.Processors;
-using Com.Evletro.Common.Gateway.Responses;
-using Com.Evletro.Common.Util.Basic;
-using Com.Evletro.Common.Util.Helpers;
-using Com.Evletro.Common.Util.Log;
-using Com.Evletro.Common.Views;
+using Com.Mentz.Common.Efa.Views;
+using Com.Mentz.Common.I18n;
+using Com.Mentz.Common.Util;
+using Com.Mentz.Common.Page;
+using Com.Mentz.Common.Util.Basic;
+using Com.Mentz.Common.Util.Helpers;
+using Com.Mentz.Common.Views;
 
-using Com.Evletro.Companion.Template.Page;
-using Com.Evletro.Companion.Efa.Views.PersonalArea;
-using Com.Evletro.Common.Transport;
+using Com.Mentz.Companion.Template.Page;
+using Com.Mentz.Companion.Efa.Views.PersonalArea;
 using System.Collections.Generic;
-using Com.Evletro.Common.Profile;
-using Com.Evletro.Common;
-using Com.Evletro.Companion.Util;
-using Com.Evletro.Common.Efa.Models;
-using Com.Evletro.Common.Net.Models;
-using Com.Evletro.Common.Efa.Net.Models.Request;
-using Com.Evletro.Common.Efa.Net.Models.Response;
-using Com.Evletro.Common.Extensions;
+using Com.Mentz.Common.Profile;
+using Com.Mentz.Common;
+using Com.Mentz.Companion.Util;
+using Com.Mentz.Common.Extensions;
 
 namespace BravoVo.Views
 {
@@ -84,7 +74,7 @@ namespace BravoVo.Views
             // reference point to the new instance afterwards.
             _personalAreaDetailLayout = new StackLayout { BackgroundColor = (Color)Application.Current.Resources["PersonalAreaBackgroundColor"] };
             View separator1 = GetSeparator();
-            separator1.Margin = EvletroThickness.Thickness(10, 4, 10, 4);
+            separator1.Margin = MentzThickness.Thickness(10, 4, 10, 4);
             _personalAreaDetailLayout.Children.Add(separator1);
 
             // A configured maximum of zero hides the favourite stops section entirely.
@@ -99,7 +89,7 @@ namespace BravoVo.Views
             // The larger bottom margin (26) separates the panel from the content below it; the top
             // separator uses 4.
             View separator2 = GetSeparator();
-            separator2.Margin = EvletroThickness.Thickness(10, 4, 10, 26);
+            separator2.Margin = MentzThickness.Thickness(10, 4, 10, 26);
             _personalAreaDetailLayout.Children.Add(separator2);
 
             // Runs after all children are added so the stored visibility applies to the complete
@@ -275,7 +265,7 @@ namespace BravoVo.Views
                 WidthRequest = 20,
                 HeightRequest = 20,
                 VerticalOptions = LayoutOptions.Center,
-                Margin = EvletroThickness.Thickness(0, 0, 20, 0),
+                Margin = MentzThickness.Thickness(0, 0, 20, 0),
                 Source = ImageHelper.GetImageSource("personal_area_icon")
             };
             personalAreaHeaderIcon.SetAutomationProperties("MasterPage.PersonalArea.Image.PersonalArea");

@@ -1,8 +1,8 @@
 using Xamarin.Forms;
-using Com.Evletro.Common.Util;
-using Com.Evletro.Common.Efa.Views;
-using Com.Evletro.Common.Util.Helpers;
-using Com.Evletro.Companion.Views.ModeSharing;
+using Com.Mentz.Common.Util;
+using Com.Mentz.Common.Efa.Views;
+using Com.Mentz.Common.Util.Helpers;
+using Com.Mentz.Companion.Views.ModeSharing;
 
 namespace BravoVo.Views
 {
@@ -21,13 +21,13 @@ namespace BravoVo.Views
         protected override void InitContent()
         {
             // The transparent fill and border leave only the stroke and icon visible.
-            EvletroButton qrCodeScanButton = new EvletroButton(GetButtonContent(), EvletroButton.ButtonShape.CIRCLE)
+            MentzButton qrCodeScanButton = new MentzButton(GetButtonContent(), MentzButton.ButtonShape.CIRCLE)
             {
                 FillColor = Color.Transparent,
                 BorderColor = Color.Transparent,
                 Stroke = (int)Application.Current.Resources["MapButtonStroke"],
                 BorderRadius = 3,
-                EvletroButtonMargin = 5,
+                MentzButtonMargin = 5,
                 Margin = new Thickness(10, 0)
             };
             qrCodeScanButton.Clicked += OnButtonClicked;

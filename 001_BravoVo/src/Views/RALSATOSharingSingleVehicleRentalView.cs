@@ -1,15 +1,12 @@
 using Xamarin.Forms;
-using Com.Evletro.Common.Util;
-using Com.Evletro.Common.Efa.Views;
-using Com.Evletro.Common.Transport.Data;
-using Com.Evletro.Common.I18n;
-using Com.Evletro.Common.Url;
-using Com.Evletro.Common.Profile.BookingOnDemand;
-using Com.Evletro.Common.Util.Helpers;
-using Com.Evletro.Companion.Template.Page;
-using Com.Evletro.Common.Extensions;
-using Com.Evletro.Companion.Views.ModeSharing;
-using Com.Evletro.Companion.Util;
+using Com.Mentz.Common.Util;
+using Com.Mentz.Common.Efa.Views;
+using Com.Mentz.Common.I18n;
+using Com.Mentz.Common.Util.Helpers;
+using Com.Mentz.Companion.Template.Page;
+using Com.Mentz.Common.Extensions;
+using Com.Mentz.Companion.Views.ModeSharing;
+using Com.Mentz.Companion.Util;
 
 namespace BravoVo.Views
 {
@@ -20,7 +17,7 @@ namespace BravoVo.Views
     {
         protected override View GetRentButtonView()
         {
-            EvletroButton rentButton = new EvletroButton(I18n.Get("ModeSharing_StartRenting"), EvletroButton.ButtonShape.RECTANGLE)
+            MentzButton rentButton = new MentzButton(I18n.Get("ModeSharing_StartRenting"), MentzButton.ButtonShape.RECTANGLE)
             {
                 FillColor = (Color)Application.Current.Resources["PrimaryColor"],
                 TextColor = Color.White

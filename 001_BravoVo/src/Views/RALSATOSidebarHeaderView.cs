@@ -1,13 +1,12 @@
 using Xamarin.Forms;
-using Com.Evletro.Common.Util;
-using Com.Evletro.Companion.Template.Sidebar;
-using Com.Evletro.Common.Util.Helpers;
-using Com.Evletro.Common.Views;
-using Com.Evletro.Common.Page;
-using Com.Evletro.Companion.Util;
-using Com.Evletro.Common.Transport.Managers;
-using Com.Evletro.Companion.Template.Page;
-using Com.Evletro.Common.Extensions;
+using Com.Mentz.Common.Util;
+using Com.Mentz.Companion.Template.Sidebar;
+using Com.Mentz.Common.Util.Helpers;
+using Com.Mentz.Common.Views;
+using Com.Mentz.Common.Page;
+using Com.Mentz.Companion.Util;
+using Com.Mentz.Companion.Template.Page;
+using Com.Mentz.Common.Extensions;
 
 namespace BravoVo.Views
 {
@@ -38,7 +37,7 @@ namespace BravoVo.Views
                 HorizontalOptions = LayoutOptions.End,
                 HeightRequest = 16,
                 WidthRequest = 16,
-                Margin = EvletroThickness.Thickness(0, 8, 0, 0),
+                Margin = MentzThickness.Thickness(0, 8, 0, 0),
                 Source = ImageHelper.GetImageSource("personal_area_close")
             };
             closeIcon.SetAutomationProperties("MasterPage.SidebarHeader.Image.Close");

@@ -3,6 +3,7 @@ using Com.Mentz.Common.Efa.Basic;
 using Com.Mentz.Common.Extensions;
 using Com.Mentz.Common.Util.Helpers;
 using Com.Mentz.Common.Views;
+using Com.Mentz.Common.ViewModels.Ticketing;
 using Xamarin.Forms;
 
 namespace BravoVo.Views
@@ -61,7 +62,7 @@ namespace BravoVo.Views
                 VerticalTextAlignment = TextAlignment.Center
             };
 
-            priceLabel.SetBinding(Label.TextProperty, nameof(Ticket.TicketPrice));
+            priceLabel.SetBinding(Label.TextProperty, nameof(TicketViewModel.TicketPrice));
 
             var priceView = new Frame
             {
@@ -91,7 +92,7 @@ namespace BravoVo.Views
             // The tap is attached to the inner grid, so taps land only on the label and cart icon
             // area, not on the frame padding around it.
             var tapGestureRecognizer = new TapGestureRecognizer();
-            tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, nameof(Ticket.PurchaseButtonClickCommand));
+            tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, nameof(TicketViewModel.PurchaseButtonClickCommand));
 
             priceButtonLayout.GestureRecognizers.Add(tapGestureRecognizer);
 
@@ -104,7 +105,7 @@ namespace BravoVo.Views
                 TextColor = Color.White
             };
 
-            priceButtonLabel.SetBinding(Label.TextProperty, nameof(Ticket.TicketPrice));
+            priceButtonLabel.SetBinding(Label.TextProperty, nameof(TicketViewModel.TicketPrice));
 
             priceButtonLayout.Children.Add(priceButtonLabel, 0, 0);
 
@@ -129,7 +130,7 @@ namespace BravoVo.Views
             };
 
             // Shown when ShowPurchaseButton is true, the mirror of the price frame binding above.
-            priceButtonView.SetBinding(IsVisibleProperty, nameof(Ticket.ShowPurchaseButton));
+            priceButtonView.SetBinding(IsVisibleProperty, nameof(TicketViewModel.ShowPurchaseButton));
 
             layout.Children.Add(priceButtonView);
 
@@ -148,7 +149,7 @@ namespace BravoVo.Views
             // Automation id used to locate the ticket name in UI tests; renaming it changes what
             // those tests find.
             label.SetAutomationProperties("TicketView.Label.TicketName");
-            label.SetBinding(Label.TextProperty, nameof(Ticket.TicketName));
+            label.SetBinding(Label.TextProperty, nameof(TicketViewModel.TicketName));
 
             return label;
         }

@@ -14,8 +14,6 @@ using Com.Mentz.Common.Page;
 using Com.Mentz.Companion.Util;
 using Xamarin.Forms;
 using Xamarin.Essentials;
-using Com.Mentz.Common.Efa.Views.Builder;
-using Com.Mentz.Common.Efa.Query;
 using Xamarin.Forms.PlatformConfiguration;
 
 namespace BravoVo.Views
@@ -1205,7 +1203,7 @@ protected void DisclaimerClicked()
 			// This second label is filled and added only when realtime is shown below the planned
 			// time, which never happens at line change points.
 			Label onlyRealtime = tripEventTimeHelper.GetTimeLabel();
-			DateTime realtimestamp = tripEventTimeHelper.GetRealtimeTimestamp();
+			long realtimestamp = tripEventTimeHelper.GetRealtimeTimestamp();
 			int delayInMin = DateTimeHelper.GetMinutes(tripEventTimeHelper.GetDelay());
 			
 			RealtimeCustomizer customizer =  CompanionAppConfig.Instance.RealtimeCustomizer;
@@ -1283,7 +1281,7 @@ if (tripEventTimeHelper.ShowRealtimeBelowPlannedTime() && tripEventTimeHelper.Is
 			HorizontalOptions = LayoutOptions.Center
 		};
 			dayChangeLabel.SetAutomationProperties("ContentView.Label.DayChange");
-		DateTime plannedTimestamp = tripEventTimeHelper.GetPlannedTimestamp();
+		long plannedTimestamp = tripEventTimeHelper.GetPlannedTimestamp();
 		// The planned date is shown as two-digit day, month and year. For example, 5 March 2024
 		// shows as "05.03.24".
 		string dateString = DateTimeHelper.GetDateString(plannedTimestamp, "dd.MM.yy");

@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Com.Mentz.Common.I18n;
 using Com.Mentz.Common.Extensions;
 using Com.Mentz.Common.Util;
+using Com.Mentz.Companion.ViewModels.Trips;
 
 namespace BravoVo.Views
 {
@@ -63,7 +64,7 @@ namespace BravoVo.Views
             // The tap only covers mainLayout, so a tap on the ticket area reaches its own command
             // instead of the trip command.
             var viewTapGesture = new TapGestureRecognizer();
-            viewTapGesture.SetBinding(TapGestureRecognizer.CommandProperty, nameof(ViewClickCommand));
+            viewTapGesture.SetBinding(TapGestureRecognizer.CommandProperty, nameof(TripViewModel.ViewClickCommand));
             mainLayout.GestureRecognizers.Add(viewTapGesture);
             _rootGrid.Children.Add(mainLayout, 0, 0);
 
@@ -82,7 +83,7 @@ namespace BravoVo.Views
                 motPanel.HeightRequest = size.Request.Height;
             };
 
-            motPanel.SetBinding(ContentView.ContentProperty, nameof(MotLayout));
+            motPanel.SetBinding(ContentView.ContentProperty, nameof(TripViewModel.MotLayout));
 
             mainLayout.Children.Add(GetTimeView(), 0, 0);
             mainLayout.Children.Add(motPanel, 0, 1);
@@ -158,7 +159,7 @@ namespace BravoVo.Views
                 Style = Application.Current.Resources["LabelLargeStyle"] as Style,
                 Margin = MentzThickness.Thickness(0, 0, 5, 0)
             });
-            depTimeLabel.SetBinding(Label.TextProperty, nameof(TripDepartureTime));
+            depTimeLabel.SetBinding(Label.TextProperty, nameof(TripViewModel.TripDepartureTime));
             depArrCont.Children.Add(depTimeLabel, 1, 0);
 
             var depRealTimeLabel = new Label
@@ -167,11 +168,11 @@ namespace BravoVo.Views
                 VerticalOptions = LayoutOptions.Center,
                 Style = Application.Current.Resources["LabelMediumStyle"] as Style,
             };
-            depRealTimeLabel.SetBinding(Label.TextProperty, nameof(TripDepartureRealtime));
-            depRealTimeLabel.SetBinding(Label.TextColorProperty, nameof(TripDepartureDelayColor));
+            depRealTimeLabel.SetBinding(Label.TextProperty, nameof(TripViewModel.TripDepartureRealtime));
+            depRealTimeLabel.SetBinding(Label.TextColorProperty, nameof(TripViewModel.TripDepartureDelayColor));
             // The real-time label is shown only when the bound flag says there is a delay; its
             // colour comes from the delay colour binding.
-            depRealTimeLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(IsTripDepartureDelayVisible));
+            depRealTimeLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(TripViewModel.IsTripDepartureDelayVisible));
             depArrCont.Children.Add(depRealTimeLabel, 2, 0);
 
             // StartAndExpand together with tail truncation lets the day offset use the remaining
@@ -183,8 +184,8 @@ namespace BravoVo.Views
                 LineBreakMode = LineBreakMode.TailTruncation,
                 Style = Application.Current.Resources["LabelSmallStyle"] as Style,
             };
-            depDateDifferenceLab.SetBinding(Label.TextProperty, nameof(TripDepartureDateDifference));
-            depDateDifferenceLab.SetBinding(VisualElement.IsVisibleProperty, nameof(IsTripDepartureDateDifferenceVisible));
+            depDateDifferenceLab.SetBinding(Label.TextProperty, nameof(TripViewModel.TripDepartureDateDifference));
+            depDateDifferenceLab.SetBinding(VisualElement.IsVisibleProperty, nameof(TripViewModel.IsTripDepartureDateDifferenceVisible));
             depArrCont.Children.Add(depDateDifferenceLab, 3, 0);
 
             depArrCont.Children.Add(new Label
@@ -204,7 +205,7 @@ namespace BravoVo.Views
                 Margin = MentzThickness.Thickness(0, 0, 5, 0)
                 
             };
-            arrTimeLabel.SetBinding(Label.TextProperty, nameof(TripArrivalTime));
+            arrTimeLabel.SetBinding(Label.TextProperty, nameof(TripViewModel.TripArrivalTime));
             depArrCont.Children.Add(arrTimeLabel, 1, 1);
 
             var arrRealTimeLabel = new Label
@@ -214,9 +215,9 @@ namespace BravoVo.Views
                 Style = Application.Current.Resources["LabelMediumStyle"] as Style,
                 Margin = MentzThickness.Thickness(0, 0, 5, 0)
             };
-            arrRealTimeLabel.SetBinding(Label.TextProperty, nameof(TripArrivalRealtime));
-            arrRealTimeLabel.SetBinding(Label.TextColorProperty, nameof(TripArrivalDelayColor));
-            arrRealTimeLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(IsTripArrivalDelayVisible));
+            arrRealTimeLabel.SetBinding(Label.TextProperty, nameof(TripViewModel.TripArrivalRealtime));
+            arrRealTimeLabel.SetBinding(Label.TextColorProperty, nameof(TripViewModel.TripArrivalDelayColor));
+            arrRealTimeLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(TripViewModel.IsTripArrivalDelayVisible));
             depArrCont.Children.Add(arrRealTimeLabel, 2, 1);
 
             var arrDateDifferenceLab = new Label
@@ -226,8 +227,8 @@ namespace BravoVo.Views
                 LineBreakMode = LineBreakMode.TailTruncation,
                 Style = Application.Current.Resources["LabelSmallStyle"] as Style,
             };
-            arrDateDifferenceLab.SetBinding(Label.TextProperty, nameof(TripArrivalDateDifference));
-            arrDateDifferenceLab.SetBinding(VisualElement.IsVisibleProperty, nameof(IsTripArrivalDateDifferenceVisible));
+            arrDateDifferenceLab.SetBinding(Label.TextProperty, nameof(TripViewModel.TripArrivalDateDifference));
+            arrDateDifferenceLab.SetBinding(VisualElement.IsVisibleProperty, nameof(TripViewModel.IsTripArrivalDateDifferenceVisible));
             depArrCont.Children.Add(arrDateDifferenceLab, 3, 1);
 
             return depArrCont;
@@ -251,7 +252,7 @@ namespace BravoVo.Views
                 HorizontalOptions = LayoutOptions.End,
                 Style = Application.Current.Resources["LabelMediumStyle"] as Style,
             };
-            labelDuration.SetBinding(Label.TextProperty, nameof(TripDuration));
+            labelDuration.SetBinding(Label.TextProperty, nameof(TripViewModel.TripDuration));
             durationInterchangeCont.Children.Add(labelDuration, 0, 0);
 
             var labelInterchanges = new Label
@@ -259,7 +260,7 @@ namespace BravoVo.Views
                 HorizontalOptions = LayoutOptions.End,
                 Style = Application.Current.Resources["LabelMediumStyle"] as Style,
             };
-            labelInterchanges.SetBinding(Label.TextProperty, nameof(TripInterchanges));
+            labelInterchanges.SetBinding(Label.TextProperty, nameof(TripViewModel.TripInterchanges));
             durationInterchangeCont.Children.Add(labelInterchanges, 0, 1);
 
             return durationInterchangeCont;
@@ -279,7 +280,7 @@ namespace BravoVo.Views
             var ticketSeparatorLine = GetTicketInfoSeparator();
             // Separator and ticket view both bind to ShowTickets, so they appear and disappear
             // together.
-            ticketSeparatorLine.SetBinding(VisualElement.IsVisibleProperty, nameof(ShowTickets));
+            ticketSeparatorLine.SetBinding(VisualElement.IsVisibleProperty, nameof(TripViewModel.ShowTickets));
             _rootGrid.Children.Add(ticketSeparatorLine, 1, 0);
 
             var ticketLuggageIconWrapper = new Grid
@@ -300,13 +301,13 @@ namespace BravoVo.Views
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center,
             };
-            ticketView.SetBinding(VisualElement.IsVisibleProperty, nameof(ShowTickets));
+            ticketView.SetBinding(VisualElement.IsVisibleProperty, nameof(TripViewModel.ShowTickets));
             // Automation id used to find the ticket area in UI automation.
             ticketView.SetAutomationProperties("TripResultPage.View.TripView.View.TicketInfo");
           
-            ticketView.SetBinding(ContentView.ContentProperty, nameof(TicketInfoLayout));
+            ticketView.SetBinding(ContentView.ContentProperty, nameof(TripViewModel.TicketInfoLayout));
             var ticketTapGesture = new TapGestureRecognizer();
-            ticketTapGesture.SetBinding(TapGestureRecognizer.CommandProperty, nameof(TicketButtonClickedCommand));
+            ticketTapGesture.SetBinding(TapGestureRecognizer.CommandProperty, nameof(TripViewModel.TicketButtonClickedCommand));
             ticketView.GestureRecognizers.Add(ticketTapGesture);
             ticketLuggageIconWrapper.Children.Add(ticketView, 0, 0);
 

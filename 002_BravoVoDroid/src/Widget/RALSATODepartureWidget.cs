@@ -2,15 +2,15 @@ using System;
 using Android.Appwidget;
 using Android.Content;
 using Android.Widget;
-using Com.Evletro.Common;
-using Com.Evletro.Common.Profile;
-using Com.Evletro.Companion.Template.Page;
+using Com.Mentz.Common;
+using Com.Mentz.Common.Profile;
+using Com.Mentz.Companion.Template.Page;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace BravoVo.Droid.Widget
 {
-    public class RALSATODepartureWidget : Com.Evletro.Companion.Droid.Widget.CompanionDepartureWidget
+    public class RALSATODepartureWidget : Com.Mentz.Companion.Droid.Widget.CompanionDepartureWidget
     {
         public RALSATODepartureWidget()
         {

@@ -4,39 +4,22 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Views;
 using Android.Appwidget;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;
 using Android.Widget;
-using Android.Provider;
-using Com.Evletro.Common;
-using Com.Evletro.Common.Database;
-using Com.Evletro.Common.Droid.Database;
-using Com.Evletro.Companion.App.Fragment;
-using Com.Evletro.Common.AppConfig;
-using Com.Evletro.Common.Profile;
-using Com.Evletro.Common.Routing.Fragment;
-using Com.Evletro.Companion.Droid.Fragment;
-using Com.Evletro.Companion.Droid.Template.Page;
-using Com.Evletro.Companion.Droid.Template.View;
-using Com.Evletro.Companion.Controller.Page;
-using Com.Evletro.Companion.Template.Widget;
-using Com.Evletro.Companion.Controller.Widget;
-using Com.Evletro.Companion.Manager;
-using Com.Evletro.Companion.Routing.FastRouting.Result;
-using Com.Evletro.Companion.Template.Page;
-using Com.Evletro.Common.Droid;
-using Com.Evletro.Common.Droid.Helper;
-using Com.Evletro.Common.Droid.Views;
-using Com.Evletro.Companion.Template.Route;
-using StopFinderPage = Com.Evletro.Companion.Template.Page.StopFinderPage;
+using Com.Mentz.Common;
+using Com.Mentz.Common.Profile;
+using Com.Mentz.Companion.Controller.Page;
+using Com.Mentz.Companion.Template.Page;
+using Com.Mentz.Common.Droid;
+using StopFinderPage = Com.Mentz.Companion.Template.Page.StopFinderPage;
 
 #endregion
 
 namespace BravoVo.Droid.Widget
 {
-    public class RALSATODepartureWidgetConfigureActivity : Com.Evletro.Companion.Droid.Widget.CompanionDepartureWidgetConfigureActivity
+    public class RALSATODepartureWidgetConfigureActivity : Com.Mentz.Companion.Droid.Widget.CompanionDepartureWidgetConfigureActivity
     {
         protected override void OnCreate(Bundle savedInstanceState)
         {

@@ -1,9 +1,6 @@
 using Com.Mentz.Common.ModeSharing.Basics;
-using Com.Mentz.Common.Navi;
 using Com.Mentz.Common.Util.Helpers;
 using Com.Mentz.Common.Views;
-using Com.Mentz.Common.Views.Lists;
-using Com.Mentz.Companion.Controller.Page.ModeSharing;
 using Com.Mentz.Companion.ViewModels.ModeSharing;
 using System;
 using Xamarin.Forms;
