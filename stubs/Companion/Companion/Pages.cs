@@ -1,22 +1,27 @@
-// Stand-in for the framework's pages, navigation, map handler, controllers and app settings (Com.Mentz.Common.Page, Com.Mentz.Companion.*).
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Runtime.Serialization;
-using System.Threading.Tasks;
+// Stand-in for the framework's navigation, base pages, main page, controller base and app settings.
 using Com.Mentz.Common.Commands;
 using Com.Mentz.Common.Efa.Basic;
 using Com.Mentz.Common.Efa.Realtime;
 using Com.Mentz.Common.Http;
 using Com.Mentz.Common.LayerUtil;
-using Com.Mentz.Common.Maps;
 using Com.Mentz.Common.Maps.Basic;
+using Com.Mentz.Common.Maps;
+using Com.Mentz.Common.ModeSharing.Basics;
 using Com.Mentz.Common.Profile;
-using Com.Mentz.Common.Util;
 using Com.Mentz.Common.Util.Basic;
-using Com.Mentz.Common.Views;
+using Com.Mentz.Common.Util.Helpers;
+using Com.Mentz.Common.Util;
+using Com.Mentz.Common.ViewModels;
 using Com.Mentz.Common.Views.CustomSwipeGrid;
+using Com.Mentz.Common.Views;
 using Com.Mentz.Companion.ViewModels.Trips;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using System;
 using Xamarin.Forms;
 
 namespace Com.Mentz.Common.Page
@@ -125,43 +130,6 @@ namespace Com.Mentz.Common.Page
     }
 }
 
-namespace Com.Mentz.Common.Maps
-{
-    using Com.Mentz.Common.Page;
-
-    /// <summary>Shows a tapped map point's panel on the anchor page.</summary>
-    public class MentzMapHandler
-    {
-        protected MentzAnchorPage _anchorPage;
-        protected IMentzMapView _mapView;
-
-        public MentzMapHandler(IMentzMapView mapView, MentzAnchorPage anchorPage, bool centerToCurrentPositionOnStart)
-        {
-            _mapView = mapView;
-            _anchorPage = anchorPage;
-        }
-
-        public virtual void SetBottomView(Odv odv, IMentzSkiaMapLayer layer = null)
-        {
-            _anchorPage?.SetBottomView(new BottomViewParameters { Header = GetOdvDetailView(odv, layer) });
-        }
-
-        protected View GetOdvDetailView(Odv odv, IMentzSkiaMapLayer layer)
-        {
-            return Registry.Create<global::Mentz.Companion.Efa.Views.Point.OdvMapDetailView>(odv, GetClearBottomViewCommand(), layer);
-        }
-
-        protected Command GetClearBottomViewCommand()
-        {
-            return new Command(() => _anchorPage?.SetBottomView(new BottomViewParameters()));
-        }
-
-        protected void OnOdvDetailView_OpAreaDisplayChanged(object sender, EventArgs e)
-        {
-        }
-    }
-}
-
 namespace Com.Mentz.Companion.Util
 {
     public class CompanionAppConfig
@@ -176,22 +144,6 @@ namespace Com.Mentz.Companion.Util
         public List<int> TripDetails_MotBlackList_CalculateWithoutLine { get; set; }
 
         [IgnoreDataMember] public RealtimeCustomizer RealtimeCustomizer { get; set; } = new RealtimeCustomizer();
-    }
-}
-
-namespace Mentz.Companion.Util
-{
-    using Com.Mentz.Common.Efa.Http.ModeSharing;
-
-    public class ModeSharingBookingManager
-    {
-        public const string CustomerNumberSetting = "ModeSharing_CustomerNumber";
-
-        public static ModeSharingAccessTokenRequest.TokenParameters GetAccessTokenParametersFromAppSettings()
-        {
-            string customerNumber = (string)ProfileManager.Instance.GetAppSetting(CustomerNumberSetting);
-            return customerNumber == null ? null : new ModeSharingAccessTokenRequest.TokenParameters { CustomerNumber = customerNumber };
-        }
     }
 }
 
@@ -223,90 +175,6 @@ namespace Com.Mentz.Companion.Controller.Page
         public const int USAGETYPE_DEPARTURE_MONITOR = 3;
         public const int USAGETYPE_POINT_WIDGET = 4;
     }
-
-    public class TripPageController : PageController
-    {
-        protected object _lock = new object();
-
-        public Dictionary<string, TripResultViewModelCollection> TripResults { get; } = new Dictionary<string, TripResultViewModelCollection>();
-        public TripResultViewModelCollection ActiveTripResults { get; set; }
-
-        public string GetActiveTripCategoryKey()
-        {
-            return "PT";
-        }
-
-        protected virtual void AddViewModelsToCollection(string key, List<TripViewModel> tripViewModelList)
-        {
-        }
-    }
-
-    public class ModeSharingBookingPageController : PageController
-    {
-        protected Com.Mentz.Common.Efa.Http.ModeSharing.ModeSharingStateRequest _bikeStateRequest;
-
-        public virtual void StartBikeStateRequest(string operatorID, string vehicleID)
-        {
-        }
-
-        protected void AbortBikeStateRequest()
-        {
-            _bikeStateRequest?.Abort();
-        }
-    }
-
-    public class ModeSharingBookingSelectionPageController : PageController
-    {
-        protected const string NO_STATION_FOUND = "NoStationFound";
-
-        protected CoordRequest _coordRequest;
-        protected string _sharingRefId;
-
-        public ModeSharingBookingSelectionPageController(string sharingRefId, PageControllerListener listener)
-        {
-            _sharingRefId = sharingRefId;
-            ControllerListener = listener;
-        }
-
-        public virtual void OnResponseReceived(HttpRequest request)
-        {
-        }
-
-        protected virtual ErrorAssistantParameters GetErrorAssistantParameters(string key)
-        {
-            return new ErrorAssistantParameters();
-        }
-
-        protected void StartCoordRequest()
-        {
-        }
-    }
-}
-
-namespace Com.Mentz.Companion.Template.Sidebar
-{
-    /// <summary>The sidebar's header.</summary>
-    public class SidebarHeaderView : Grid
-    {
-        public SidebarHeaderView()
-        {
-            InitLayout();
-            InitContent();
-            ConfigureForPlattforms();
-        }
-
-        protected virtual void InitLayout()
-        {
-        }
-
-        protected virtual void InitContent()
-        {
-        }
-
-        protected virtual void ConfigureForPlattforms()
-        {
-        }
-    }
 }
 
 namespace Com.Mentz.Companion.Template.Page
@@ -322,6 +190,8 @@ namespace Com.Mentz.Companion.Template.Page
         public static readonly Dictionary<string, Type> Sections = new Dictionary<string, Type>
         {
             { "Trip", typeof(TripPage) },
+            { "DepartureMonitor", typeof(DepartureMonitorPage) },
+            { "Favourites", typeof(FavouritesPage) },
         };
 
         public MainPage()
@@ -341,136 +211,6 @@ namespace Com.Mentz.Companion.Template.Page
                 Content = new ScrollView { Content = new StackLayout { Children = { Registry.Create<SidebarHeaderView>(), Registry.Create<PersonalAreaView>(), entries } } }
             };
             Detail = new NavigationPage(Registry.Create<TripPage>());
-        }
-    }
-
-    /// <summary>The trip search.</summary>
-    public class TripPage : MentzPage
-    {
-        public TripPage()
-        {
-            Title = Com.Mentz.Common.I18n.I18n.Get("Sidebar_Trip");
-            Content = new StackLayout();
-        }
-    }
-
-    public class MapDetailPage : MentzAnchorPage
-    {
-        public MapDetailPage()
-        {
-            Title = Com.Mentz.Common.I18n.I18n.Get("Sidebar_" + AppConfig.SidebarMenuEntry.INTERACTIVEMAP);
-            Content = new StackLayout { Children = { _bottomView } };
-        }
-
-        public MapDetailPage(Departure departure) : this()
-        {
-        }
-
-        public MapDetailPage(Odv parkingObject) : this()
-        {
-        }
-
-        public MapDetailPage(List<RelationKey> relKeys, RelationKey selectedRelKey) : this()
-        {
-        }
-
-        public MapDetailPage(Line line, List<Odv> stops) : this()
-        {
-        }
-
-        public MapDetailPage(Odv odv, Line line, List<Odv> stops) : this()
-        {
-        }
-
-        public MapDetailPage(Trip trip, List<TripViewModel> tripViewModels, Line excludedLine = null, bool enableTripPageFeatures = true) : this()
-        {
-        }
-    }
-
-    public class ModeSharingBookingPage : MentzPage
-    {
-        public ModeSharingBookingPage(Odv.Vehicle vehicle, Odv odv, bool b)
-        {
-            Title = vehicle.Id;
-        }
-    }
-
-    public class ModeSharingVehicleSelectionPage : MentzPage
-    {
-        public ModeSharingVehicleSelectionPage(string foreignKey)
-        {
-            Title = foreignKey;
-        }
-    }
-
-    public class DisruptionLineDetailPage : MentzPage
-    {
-        public DisruptionLineDetailPage(List<Note> notes, Line line, List<Report> reports, ImageSource icon)
-        {
-            Title = line?.Name;
-        }
-    }
-
-    public class PersonalAreaManagementPage : MentzPage
-    {
-        public PersonalAreaManagementPage()
-        {
-            Title = Com.Mentz.Common.I18n.I18n.Get("Sidebar_" + AppConfig.SidebarMenuEntry.PERSONAL_AREA_MANAGEMENT);
-        }
-    }
-
-    /// <summary>Finds points by name; a tapped row is handed to whoever opened the page.</summary>
-    public class StopFinderPage : MentzPage
-    {
-        readonly System.Collections.ObjectModel.ObservableCollection<Com.Mentz.Companion.ViewModels.Point.OdvViewModel> _results = new System.Collections.ObjectModel.ObservableCollection<Com.Mentz.Companion.ViewModels.Point.OdvViewModel>();
-
-        public StopFinderPage(int usageType)
-        {
-            UsageType = usageType;
-            Title = Com.Mentz.Common.I18n.I18n.Get("StopFinder_Title");
-            var entry = new Entry { AutomationId = "StopFinder.Entry", Placeholder = Com.Mentz.Common.I18n.I18n.Get("StopFinder_Placeholder") };
-            entry.TextChanged += (s, e) => Search(e.NewTextValue);
-            var list = new StackLayout();
-            BindableLayout.SetItemsSource(list, _results);
-            BindableLayout.SetItemTemplate(list, new DataTemplate(CreateRow));
-            Content = new StackLayout { Children = { entry, list } };
-        }
-
-        /// <summary>Raised with the chosen point; the sender is the page.</summary>
-        public static event EventHandler<Odv> PointSelected;
-
-        public int UsageType { get; }
-
-        public Action<Odv> OnSelected { get; set; }
-
-        void Search(string text)
-        {
-            _results.Clear();
-            foreach (Odv odv in Com.Mentz.Common.Efa.Server.EfaServer.FindStops(text))
-            {
-                var viewModel = Registry.Create<Com.Mentz.Companion.ViewModels.Point.OdvViewModel>();
-                viewModel.Odv = odv;
-                _results.Add(viewModel);
-            }
-        }
-
-        View CreateRow()
-        {
-            var row = Registry.Create<Com.Mentz.Companion.Efa.Views.Point.OdvView>();
-            var tap = new TapGestureRecognizer();
-            tap.Tapped += (s, e) => Select(((Com.Mentz.Companion.ViewModels.Point.OdvViewModel)row.BindingContext).Odv);
-            row.GestureRecognizers.Add(tap);
-            return row;
-        }
-
-        void Select(Odv odv)
-        {
-            OnSelected?.Invoke(odv);
-            PointSelected?.Invoke(this, odv);
-            if (Navigation.NavigationStack.Count > 1 && Navigation.NavigationStack.Last() == this)
-            {
-                Navigation.PopAsync();
-            }
         }
     }
 }

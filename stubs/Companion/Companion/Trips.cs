@@ -1,14 +1,89 @@
-// Stand-in for the framework's trip views, trip view models and trip-detail building blocks (Com.Mentz.Companion.*.Trips).
-using System;
+// Stand-in for the framework's trip views, trip view models, tickets and trip-detail building blocks (Com.Mentz.Companion.*.Trips).
+using Com.Mentz.Common.Commands;
+using Com.Mentz.Common.Efa.Basic;
+using Com.Mentz.Common.Efa.Realtime;
+using Com.Mentz.Common.Http;
+using Com.Mentz.Common.LayerUtil;
+using Com.Mentz.Common.Maps.Basic;
+using Com.Mentz.Common.Maps;
+using Com.Mentz.Common.ModeSharing.Basics;
+using Com.Mentz.Common.Profile;
+using Com.Mentz.Common.Util.Basic;
+using Com.Mentz.Common.Util.Helpers;
+using Com.Mentz.Common.Util;
+using Com.Mentz.Common.ViewModels;
+using Com.Mentz.Common.Views.CustomSwipeGrid;
+using Com.Mentz.Common.Views;
+using Com.Mentz.Companion.ViewModels.Trips;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
 using System.Windows.Input;
-using Com.Mentz.Common.Efa.Basic;
-using Com.Mentz.Common.Util;
-using Com.Mentz.Common.Util.Helpers;
-using Com.Mentz.Common.ViewModels;
+using System;
 using Xamarin.Forms;
+
+namespace Com.Mentz.Companion.Efa.Views.Tickets
+{
+    /// <summary>A ticket row, bound to a TicketViewModel.</summary>
+    public class TicketView : Grid
+    {
+        public TicketView()
+        {
+            InitLayout();
+        }
+
+        protected virtual void InitLayout()
+        {
+        }
+    }
+}
+
+namespace Com.Mentz.Companion.Controller.Page
+{
+    public class TripPageController : PageController
+    {
+        protected object _lock = new object();
+
+        public Dictionary<string, TripResultViewModelCollection> TripResults { get; } = new Dictionary<string, TripResultViewModelCollection>();
+        public TripResultViewModelCollection ActiveTripResults { get; set; }
+
+        public string GetActiveTripCategoryKey()
+        {
+            return "PT";
+        }
+
+        protected virtual void AddViewModelsToCollection(string key, List<TripViewModel> tripViewModelList)
+        {
+        }
+    }
+}
+
+namespace Com.Mentz.Companion.Template.Page
+{
+    using Com.Mentz.Common.Page;
+    using Com.Mentz.Companion.Efa.Views.PersonalArea;
+    using Com.Mentz.Companion.Template.Sidebar;
+
+    /// <summary>The trip search.</summary>
+    public class TripPage : MentzPage
+    {
+        public TripPage()
+        {
+            Title = Com.Mentz.Common.I18n.I18n.Get("Sidebar_Trip");
+            Content = new StackLayout();
+        }
+    }
+
+    public class DisruptionLineDetailPage : MentzPage
+    {
+        public DisruptionLineDetailPage(List<Note> notes, Line line, List<Report> reports, ImageSource icon)
+        {
+            Title = line?.Name;
+        }
+    }
+}
 
 namespace Com.Mentz.Companion.ViewModels.Trips
 {
