@@ -237,6 +237,40 @@ namespace Com.Mentz.Common.Profile
             Save();
         }
 
+        public event EventHandler FavouritesChanged;
+
+        public bool IsFavouriteOdv(Odv odv)
+        {
+            return Data.FavouriteOdvs.Any(f => f.Odv.Id == odv.Id);
+        }
+
+        public void AddFavouriteOdv(Odv odv)
+        {
+            if (!IsFavouriteOdv(odv))
+            {
+                Data.FavouriteOdvs.Add(new FavouriteOdv { Odv = odv });
+                SaveFavourites();
+            }
+        }
+
+        public void RemoveFavouriteOdv(Odv odv)
+        {
+            Data.FavouriteOdvs.RemoveAll(f => f.Odv.Id == odv.Id);
+            SaveFavourites();
+        }
+
+        public void AddFavouriteConnection(FavouriteConnection connection)
+        {
+            Data.FavouriteConnections.Add(connection);
+            SaveFavourites();
+        }
+
+        void SaveFavourites()
+        {
+            Save();
+            FavouritesChanged?.Invoke(this, EventArgs.Empty);
+        }
+
         public List<FavouriteOdv> GetFavouriteOdvsPersonalArea()
         {
             return Data.FavouriteOdvs.Take(AppConfig.Instance.PersonalArea_MaxNumberOfOdvs).ToList();
