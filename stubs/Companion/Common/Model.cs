@@ -300,8 +300,23 @@ namespace Com.Mentz.Common.Efa.Http.ModeSharing
         public SharingState SharingState { get; set; }
         public bool IsAborted { get; private set; }
 
+        /// <summary>Asks the sharing backend stand-in: finishes with the vehicle's state and type, or fails for an unknown operator or vehicle.</summary>
         public void Start()
         {
+            var states = Com.Mentz.Common.Efa.Server.EfaServer.Data.VehicleStates.Where(v => v.OperatorId == OperatorId).ToList();
+            var data = states.FirstOrDefault(v => v.VehicleId == VehicleId);
+            if (IsAborted)
+            {
+                return;
+            }
+            if (data == null)
+            {
+                RaiseFailed(states.Count == 0 ? ModeSharingUtils.ModeSharingError.OPERATOR_NOT_FOUND : ModeSharingUtils.ModeSharingError.VEHICLE_NOT_FOUND);
+                return;
+            }
+            State = (VehicleState)Enum.Parse(typeof(VehicleState), data.State);
+            SharingState = new SharingState { Type = data.Type };
+            RaiseFinished();
         }
 
         public void Abort()

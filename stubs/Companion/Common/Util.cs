@@ -105,6 +105,7 @@ namespace Com.Mentz.Common.Util
     {
         public string Key { get; set; }
         public string PointClass { get; set; }
+        public bool Default { get; set; }
     }
 
     /// <summary>The app's settings, read from its settings file.</summary>

@@ -151,19 +151,27 @@ namespace Com.Mentz.Common.Efa.Views
             set { if (_label != null) _label.TextTransform = value ? TextTransform.Uppercase : TextTransform.None; }
         }
 
-        /// <summary>What a touch does: raises Clicked while the button is enabled.</summary>
+        /// <summary>What a touch does while the button and its layouts are enabled: fires its tap gestures (its own raises Clicked).</summary>
         public void SendClicked()
         {
-            if (IsEnabled)
+            Element element = this;
+            while (element is VisualElement visual && visual.IsEnabled)
             {
-                Clicked?.Invoke(this, EventArgs.Empty);
+                element = element.Parent;
+            }
+            if (!(element is VisualElement))
+            {
+                foreach (TapGestureRecognizer tap in GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                {
+                    tap.SendTapped(this);
+                }
             }
         }
 
         void AddTap()
         {
             var tap = new TapGestureRecognizer();
-            tap.Tapped += (s, e) => SendClicked();
+            tap.Tapped += (s, e) => Clicked?.Invoke(this, EventArgs.Empty);
             GestureRecognizers.Add(tap);
         }
     }

@@ -160,10 +160,21 @@ namespace Com.Mentz.Companion.Controller.Page
 
         protected void ShowPleaseWait(ProgressViewCancelledHandler onCancel)
         {
+            SetBusy(true);
         }
 
         protected void HidePleaseWait()
         {
+            SetBusy(false);
+        }
+
+        void SetBusy(bool busy)
+        {
+            var page = ControllerListener as Xamarin.Forms.Page;
+            if (page != null)
+            {
+                page.IsBusy = busy;
+            }
         }
     }
 
@@ -205,10 +216,12 @@ namespace Com.Mentz.Companion.Template.Page
                 label.GestureRecognizers.Add(tap);
                 entries.Children.Add(label);
             }
+            var rental = new Com.Mentz.Companion.Views.ModeSharing.SharingActiveRentalView();
+            IsPresentedChanged += (s, e) => rental.Update();
             Flyout = new ContentPage
             {
                 Title = Com.Mentz.Common.I18n.I18n.Get("Sidebar_Title"),
-                Content = new ScrollView { Content = new StackLayout { Children = { Registry.Create<SidebarHeaderView>(), Registry.Create<PersonalAreaView>(), entries } } }
+                Content = new ScrollView { Content = new StackLayout { Children = { Registry.Create<SidebarHeaderView>(), Registry.Create<PersonalAreaView>(), rental, entries } } }
             };
             Detail = new NavigationPage(Registry.Create<TripPage>());
         }
