@@ -314,7 +314,12 @@ namespace Com.Mentz.Common.Util
     {
         public virtual Layout<View> GetTicketInfoForTripDetailOverview(Trip trip, ICommand ticketButtonClickedCommand)
         {
-            var layout = new StackLayout();
+            var layout = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(15, 10) };
+            if (trip.Tickets.Count > 0)
+            {
+                layout.Children.Add(new Image { Source = Helpers.ImageHelper.GetImageSource("ticket") });
+                layout.Children.Add(new Label { AutomationId = "TripDetail.Tickets", Text = I18n.I18n.Get("TripDetail_TicketsFrom").Replace("-price-", trip.Tickets.OrderBy(t => t.Fare).First().FormattedFare) });
+            }
             return layout;
         }
     }

@@ -110,6 +110,7 @@ namespace Com.Mentz.Common.Efa.Basic
         {
             switch (priority)
             {
+                case "veryHigh": return 4;
                 case "high": return 3;
                 case "normal": return 2;
                 case "low": return 1;
@@ -161,12 +162,26 @@ namespace Com.Mentz.Common.Efa.Basic
         public string BookingLink { get; set; }
     }
 
+    /// <summary>A leg of a trip: from origin to destination with one line (a walk, a ride or a drive).</summary>
     public class PartialTrip
     {
         public bool IsRealtimeMonitored { get; set; }
         public bool IsArtificialInterchange { get; set; }
         public Line Line { get; set; }
         public List<Note> Notes { get; set; } = new List<Note>();
+        public List<Report> Reports { get; set; } = new List<Report>();
+        public Odv Origin { get; set; }
+        public Odv Destination { get; set; }
+        public long PlannedDepartureStamp { get; set; }
+        public long RealtimeDepartureStamp { get; set; }
+        public long PlannedArrivalStamp { get; set; }
+        public long RealtimeArrivalStamp { get; set; }
+        public string TowardsText { get; set; }
+        public string LocationText { get; set; }
+        public int Distance { get; set; }
+        public BookingInfo BookingInfo { get; set; }
+        public Odv VehicleInfo { get; set; }
+        public List<TripEvent> ChildEvents { get; set; } = new List<TripEvent>();
     }
 
     public class Trip

@@ -276,7 +276,7 @@ namespace Com.Mentz.Common.ViewModels.Ticketing
         {
             _ticket = ticket;
             _ticket.PropertyChanged += Ticket_PropertyChanged;
-            PurchaseButtonClickCommand = new Command(() => { });
+            PurchaseButtonClickCommand = new Command(() => Com.Mentz.Companion.Template.Page.Billing.Purchase(_ticket));
         }
 
         protected virtual void Ticket_PropertyChanged(object sender, PropertyChangedEventArgs e)
