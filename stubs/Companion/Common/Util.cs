@@ -32,10 +32,11 @@ namespace Com.Mentz.Common.Util
 
         public static T Create<T>(params object[] args)
         {
-            return Create<T>(typeof(T).FullName, args);
+            return CreateNamed<T>(typeof(T).FullName, args);
         }
 
-        public static T Create<T>(string key, params object[] args)
+        /// <summary>Creates what is registered under a name, else a T.</summary>
+        public static T CreateNamed<T>(string key, params object[] args)
         {
             Func<object[], object> factory;
             return _factories.TryGetValue(key, out factory) ? (T)factory(args) : (T)Construct(typeof(T), args);
