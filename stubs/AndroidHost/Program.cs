@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.Stub;
 using Xamarin.Forms;
@@ -18,6 +20,9 @@ namespace AndroidHost
         string _configureId;
 
         static Phone Phone => Phone.Current;
+
+        /// <summary>The web views the phone has loaded (raised Navigated for).</summary>
+        static readonly HashSet<WebView> _loaded = new HashSet<WebView>();
 
         public static void Main()
         {
@@ -212,6 +217,10 @@ namespace AndroidHost
         {
             Phone.EnablePages();
             Page page = Phone.ShownPages().LastOrDefault();
+            foreach (WebView web in Visible(page, 0).Select(v => v.Element).OfType<WebView>().Where(w => _loaded.Add(w)).ToList())
+            {
+                ((IWebViewController)web).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, web.Source, (web.Source as UrlWebViewSource)?.Url ?? "about:blank", WebNavigationResult.Success));
+            }
             foreach ((Element element, int depth) in Visible(page, 0))
             {
                 string text = TextOf(element);
@@ -239,7 +248,7 @@ namespace AndroidHost
             Span span => span.Text,
             Image image => (image.Source as FileImageSource)?.File,
             InputView input => input.Text ?? "",
-            WebView web => (web.Source as HtmlWebViewSource)?.Html ?? (web.Source as UrlWebViewSource)?.Url,
+            WebView web => web.Source is HtmlWebViewSource html ? WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html.Html ?? "", "<[^>]*>", " "), "\\s+", " ")).Trim() : (web.Source as UrlWebViewSource)?.Url,
             _ => null
         };
 

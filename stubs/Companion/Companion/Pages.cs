@@ -123,6 +123,10 @@ namespace Com.Mentz.Common.Page
             {
                 mentzPage.Bundle = AppConfig.Instance.SidebarMenuEntries.FirstOrDefault(e => e.EntryId == sectionId)?.Bundle;
             }
+            if (mentzPage != null && Com.Mentz.Common.Efa.Server.EfaServer.GetMessageOfTheDay(sectionId) != null)
+            {
+                ((StackLayout)((ContentPage)mentzPage).Content).Children.Insert(0, Registry.Create<Com.Mentz.Companion.Views.MessageOfTheDayView>(new object[] { sectionId }));
+            }
             flyout.Detail = new NavigationPage(page);
             flyout.IsPresented = false;
             mentzPage?.OnNavigatedTo(NavigationMode.New, previousPageType);

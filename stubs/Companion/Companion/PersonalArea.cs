@@ -2,6 +2,7 @@
 using Com.Mentz.Common.Commands;
 using Com.Mentz.Common.Efa.Basic;
 using Com.Mentz.Common.Efa.Realtime;
+using Com.Mentz.Common.Efa.Server;
 using Com.Mentz.Common.Http;
 using Com.Mentz.Common.LayerUtil;
 using Com.Mentz.Common.Maps.Basic;
@@ -14,6 +15,7 @@ using Com.Mentz.Common.Util;
 using Com.Mentz.Common.ViewModels;
 using Com.Mentz.Common.Views.CustomSwipeGrid;
 using Com.Mentz.Common.Views;
+using Com.Mentz.Companion.ViewModels.Point;
 using Com.Mentz.Companion.ViewModels.Trips;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,6 +25,36 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using System;
 using Xamarin.Forms;
+
+namespace Com.Mentz.Companion.ViewModels.Point
+{
+    /// <summary>A favourite stop of the personal area: its distance from the last known position and a star that removes it.</summary>
+    public class FavouriteOdvViewModel : OdvViewModel
+    {
+        public FavouriteOdvViewModel(Odv odv)
+        {
+            Odv = odv;
+            FavouriteClickCommand = new Command(() => ProfileManager.Instance.RemoveFavouriteOdv(Odv));
+        }
+
+        public string DistanceFromCurrentPositionText
+        {
+            get
+            {
+                if (!(DeviceInput.CurrentPosition is Position p) || !Odv.HasValidCoordinates())
+                {
+                    return "";
+                }
+                double dx = (Odv.Longitude - p.Longitude) * Math.Cos(p.Latitude * Math.PI / 180) * 111320;
+                double metres = Math.Sqrt(dx * dx + Math.Pow((Odv.Latitude - p.Latitude) * 110570, 2));
+                return metres < 1000 ? Math.Round(metres / 10) * 10 + " m" : (metres / 1000).ToString("0.0", Com.Mentz.Common.I18n.I18n.CULTURE) + " km";
+            }
+        }
+
+        public ImageSource FavouriteIconSource => ImageHelper.GetImageSource("favourite_active");
+        public ICommand FavouriteClickCommand { get; }
+    }
+}
 
 namespace Com.Mentz.Companion.Efa.Views.Point
 {
@@ -42,7 +74,7 @@ namespace Com.Mentz.Companion.Efa.Views.Point
 
 namespace Com.Mentz.Companion.Efa.Views.PersonalArea
 {
-    /// <summary>The personal area of the sidebar: header and the collapsible favourite stops.</summary>
+    /// <summary>The personal area of the sidebar: header and the collapsible favourite stops and disruptions.</summary>
     public class PersonalAreaView : Grid
     {
         protected StackLayout _personalAreaDetailLayout;
@@ -52,6 +84,8 @@ namespace Com.Mentz.Companion.Efa.Views.PersonalArea
         {
             InitLayout();
             InitContent();
+            ProfileManager.Instance.FavouritesChanged += (s, e) => UpdateOdvView();
+            GetLocationOnce();
         }
 
         protected virtual void InitLayout()
@@ -64,9 +98,15 @@ namespace Com.Mentz.Companion.Efa.Views.PersonalArea
             Children.Add(GetPersonalAreaHeader());
         }
 
+        /// <summary>Creates the favourite stops' grid, or empties it when it exists.</summary>
         protected virtual void InitOdvLayout()
         {
-            _wrapperGridOdv = new Grid { RowSpacing = 0 };
+            if (_wrapperGridOdv == null)
+            {
+                _wrapperGridOdv = new Grid { RowSpacing = 0, AutomationId = "PersonalArea.Odvs" };
+            }
+            _wrapperGridOdv.Children.Clear();
+            _wrapperGridOdv.RowDefinitions.Clear();
         }
 
         protected virtual void SetDetailLayout()
@@ -86,6 +126,7 @@ namespace Com.Mentz.Companion.Efa.Views.PersonalArea
             for (int i = 0; i < favourites.Count; i++)
             {
                 var row = Registry.Create<Com.Mentz.Companion.Efa.Views.Point.FavoriteOdvView>();
+                row.BindingContext = Registry.Create<FavouriteOdvViewModel>(favourites[i].Odv);
                 _wrapperGridOdv.Children.Add(row, 0, i);
             }
             return _wrapperGridOdv;
@@ -93,7 +134,16 @@ namespace Com.Mentz.Companion.Efa.Views.PersonalArea
 
         protected View GetDisruptionView()
         {
-            return new StackLayout();
+            var layout = new StackLayout { AutomationId = "PersonalArea.Disruptions", Padding = new Thickness(16, 4) };
+            foreach (Note note in EfaServer.GetDisruptions())
+            {
+                layout.Children.Add(new Label { Text = note.Header });
+            }
+            if (layout.Children.Count > 0)
+            {
+                layout.Children.Insert(0, new Label { Text = Com.Mentz.Common.I18n.I18n.Get("PersonalArea_Disruptions"), FontAttributes = FontAttributes.Bold });
+            }
+            return layout;
         }
 
         protected void SetVisibility()
@@ -104,10 +154,19 @@ namespace Com.Mentz.Companion.Efa.Views.PersonalArea
 
         protected void UpdateOdvView()
         {
+            GetOdvView();
         }
 
+        /// <summary>Waits for the phone's next position, then updates the distances.</summary>
         protected void GetLocationOnce()
         {
+            EventHandler handler = null;
+            handler = (s, e) =>
+            {
+                DeviceInput.PositionChanged -= handler;
+                UpdateOdvView();
+            };
+            DeviceInput.PositionChanged += handler;
         }
     }
 }
@@ -138,15 +197,28 @@ namespace Mentz.Companion.Efa.Views.PersonalArea
 
 namespace Com.Mentz.Companion.Views
 {
-    /// <summary>Shows the message of the day of a sidebar section.</summary>
+    /// <summary>Shows the section's message of the day; a link to CloseUrl closes it.</summary>
     public class MessageOfTheDayWebView : WebView
     {
+        public const string CloseUrl = "motd://close";
+
         public MessageOfTheDayWebView(string sidebarMenuEntry)
         {
             SidebarMenuEntry = sidebarMenuEntry;
+            Message = EfaServer.GetMessageOfTheDay(sidebarMenuEntry);
+            Source = new HtmlWebViewSource { Html = Message?.Html };
+            Navigating += (s, e) =>
+            {
+                if (e.Url == CloseUrl)
+                {
+                    e.Cancel = true;
+                    MessageOfTheDayClosed?.Invoke(this, EventArgs.Empty);
+                }
+            };
         }
 
         public string SidebarMenuEntry { get; }
+        public MessageData Message { get; }
 
         public event EventHandler MessageOfTheDaySizeChanged;
         public event EventHandler MessageOfTheDayClosed;
@@ -183,9 +255,12 @@ namespace Com.Mentz.Companion.Views
         {
         }
 
+        /// <summary>Removes the view and marks its message seen.</summary>
         protected void OnMessageOfTheDayClosed(object sender, EventArgs e)
         {
-            IsVisible = false;
+            (Parent as Layout<View>)?.Children.Remove(this);
+            ProfileManager.Instance.Data.SeenMessages.Add(_messageOfTheDayWebView.Message.Id);
+            ProfileManager.Instance.Save();
         }
     }
 }
@@ -222,11 +297,19 @@ namespace Com.Mentz.Companion.Template.Page
     using Com.Mentz.Companion.Efa.Views.PersonalArea;
     using Com.Mentz.Companion.Template.Sidebar;
 
+    /// <summary>Lists the favourite stops, each with its star to remove it, and the on-demand booking card.</summary>
     public class PersonalAreaManagementPage : MentzPage
     {
         public PersonalAreaManagementPage()
         {
             Title = Com.Mentz.Common.I18n.I18n.Get("Sidebar_" + AppConfig.SidebarMenuEntry.PERSONAL_AREA_MANAGEMENT);
+            var list = new StackLayout { AutomationId = "PersonalAreaManagement.Odvs" };
+            BindableLayout.SetItemTemplate(list, new DataTemplate(() => Registry.Create<Com.Mentz.Companion.Efa.Views.Point.FavoriteOdvView>()));
+            EventHandler update = (s, e) => BindableLayout.SetItemsSource(list, ProfileManager.Instance.Data.FavouriteOdvs.Select(f => Registry.Create<FavouriteOdvViewModel>(f.Odv)).ToList());
+            update(null, null);
+            ProfileManager.Instance.FavouritesChanged += update;
+            var title = new Label { Text = Com.Mentz.Common.I18n.I18n.Get("PersonalArea_FavouriteOdvs"), FontAttributes = FontAttributes.Bold, Padding = new Thickness(16, 8) };
+            Content = new StackLayout { Children = { title, list, Registry.Create<global::Mentz.Companion.Efa.Views.PersonalArea.PersonalAreaBookingOnDemand>() } };
         }
     }
 }
