@@ -125,7 +125,7 @@ namespace Com.Mentz.Common.Page
             }
             if (mentzPage != null && Com.Mentz.Common.Efa.Server.EfaServer.GetMessageOfTheDay(sectionId) != null)
             {
-                ((StackLayout)((ContentPage)mentzPage).Content).Children.Insert(0, Registry.Create<Com.Mentz.Companion.Views.MessageOfTheDayView>(new object[] { sectionId }));
+                ((StackLayout)((ContentPage)mentzPage).Content).Children.Insert(0, Registry.Create<Com.Mentz.Companion.Views.MessageOfTheDayView>(sectionId));
             }
             flyout.Detail = new NavigationPage(page);
             flyout.IsPresented = false;
