@@ -71,6 +71,14 @@ namespace Mentz.Companion.Droid
 
 namespace Com.Mentz.Companion.Droid.Widget
 {
+    using Android.Widget;
+    using Com.Mentz.Common.Efa.Basic;
+    using Com.Mentz.Common.Efa.Server;
+    using Com.Mentz.Common.Profile;
+    using Com.Mentz.Common.Util.Helpers;
+    using Com.Mentz.Companion.Controller.Page;
+    using Com.Mentz.Companion.Template.Page;
+
     /// <summary>The departure widget: shows the next departures of the stop chosen for each widget.</summary>
     public class CompanionDepartureWidget : AppWidgetProvider
     {
@@ -85,6 +93,23 @@ namespace Com.Mentz.Companion.Droid.Widget
         public override void OnUpdate(Context context, AppWidgetManager appWidgetManager, int[] appWidgetIds)
         {
             InitAppConfigIfNecessary(context);
+            foreach (int id in appWidgetIds)
+            {
+                Odv stop;
+                if (!ProfileManager.Instance.Data.WidgetStops.TryGetValue(id.ToString(), out stop))
+                {
+                    continue;
+                }
+                var views = new RemoteViews(null, 0);
+                views.SetTextViewText(0, stop.FullName);
+                int row = 1;
+                foreach (Departure departure in EfaServer.GetDepartures(stop.Id, DateTime.Now).Take(3))
+                {
+                    views.SetTextViewText(row++, departure.Line.Number + " " + departure.TowardsText + " " + DateTimeHelper.GetTimeString(departure.RealtimeDepartureTime, true));
+                }
+                views.SetOnClickPendingIntent(0, PendingIntent.GetActivity(context, id, new Intent(context, _mainAppActivity), PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable));
+                appWidgetManager.UpdateAppWidget(id, views);
+            }
         }
     }
 
@@ -97,6 +122,28 @@ namespace Com.Mentz.Companion.Droid.Widget
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            StopFinderPage.PointSelected += OnPointSelected;
+        }
+
+        public override void Finish()
+        {
+            StopFinderPage.PointSelected -= OnPointSelected;
+            base.Finish();
+        }
+
+        /// <summary>Keeps the picked stop for the widget, answers OK and has the provider show it.</summary>
+        void OnPointSelected(object sender, Odv odv)
+        {
+            if (((StopFinderPage)sender).UsageType != StopFinderPageController.USAGETYPE_POINT_WIDGET)
+            {
+                return;
+            }
+            ProfileManager.Instance.Data.WidgetStops[_appWidgetId.ToString()] = odv;
+            ProfileManager.Instance.Save();
+            SetResult(Result.Ok, new Intent().PutExtra(AppWidgetManager.ExtraAppwidgetId, _appWidgetId));
+            var update = new Intent { Action = AppWidgetManager.ActionAppwidgetUpdate };
+            ((AppWidgetProvider)Activator.CreateInstance(_widgetProviderType)).OnReceive(this, update.PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { _appWidgetId }));
+            Finish();
         }
     }
 }

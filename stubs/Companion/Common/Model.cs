@@ -12,9 +12,11 @@ namespace Com.Mentz.Common.Efa.Basic
     /// <summary>A point: stop, POI, park object or sharing point.</summary>
     public class Odv
     {
+        string _type;
+
         public string Id { get; set; }
         public string Kind { get; set; }
-        public string Type { get; set; }
+        public string Type { get => _type ?? Kind; set => _type = value; }
         public string Name { get; set; }
         public string PlaceName { get; set; }
         public string PlatformString { get; set; }

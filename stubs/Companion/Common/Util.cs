@@ -216,6 +216,12 @@ namespace Com.Mentz.Common.Util
         {
             return odv.CoordInfoDetail?.Vehicle != null ? GetFullNameForModeSharerVehicle(odv) : odv.Name;
         }
+
+        /// <summary>A sharing vehicle's full name (e.g. in headers and the stop finder's place line), else the point's full name.</summary>
+        public string GetFullName(Com.Mentz.Common.Efa.Basic.Odv odv)
+        {
+            return odv.CoordInfoDetail?.Vehicle != null ? GetFullNameForModeSharerVehicle(odv) : odv.FullName;
+        }
     }
 
     public interface IOpenExternalApp

@@ -29,9 +29,9 @@ namespace Com.Mentz.Companion.ViewModels.Point
     public class OdvViewModel : ViewModel
     {
         public Odv Odv { get; set; }
-        public ImageSource IconSource => ImageHelper.GetImageSource("odv_" + (Odv.IsModeSharer() ? Odv.Type : Odv.Kind));
+        public ImageSource IconSource => ImageHelper.GetImageSource("odv_" + Odv.Type);
         public virtual string NameText => AppConfig.Instance.OdvNamingCustomizer.GetNameText(Odv);
-        public virtual string PlaceNameText => Odv.PlaceName;
+        public virtual string PlaceNameText => Odv.CoordInfoDetail?.Vehicle != null ? AppConfig.Instance.OdvNamingCustomizer.GetFullName(Odv) : Odv.PlaceName;
         public virtual bool OdvPlaceNameVisible => !string.IsNullOrEmpty(PlaceNameText);
         public bool ShowHorizontalSeparator { get; set; } = true;
     }
