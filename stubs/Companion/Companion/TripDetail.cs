@@ -21,8 +21,8 @@ namespace Com.Mentz.Companion.Template.Page
         public TripDetailPage(Trip trip)
         {
             Title = I18n.Get("TripDetail_Title");
-            TripView overview = Registry.Create<TripView>("TripDetailOverView");
-            overview.BindingContext = Registry.Create<TripViewModel>("TripDetailOverviewViewModel", trip);
+            TripView overview = Registry.CreateNamed<TripView>("TripDetailOverView");
+            overview.BindingContext = Registry.CreateNamed<TripViewModel>("TripDetailOverviewViewModel", trip);
             var steps = new StackLayout { Spacing = 0, Children = { overview } };
             foreach (TripEvent tripEvent in TripEventBuilder.Build(trip))
             {
@@ -46,7 +46,7 @@ namespace Com.Mentz.Companion.Template.Page
             foreach (IGrouping<string, Ticket> group in tickets.GroupBy(t => t.Group))
             {
                 View header = null;
-                header = Registry.Create<View>("TicketHeaderItem", group.Key, new Command(() =>
+                header = Registry.CreateNamed<View>("TicketHeaderItem", group.Key, new Command(() =>
                 {
                     foreach (View other in headers.Children.Where(h => h != header))
                     {
