@@ -74,7 +74,6 @@ namespace Com.Mentz.Companion.Template.Page
     using Com.Mentz.Common.Page;
     using Com.Mentz.Companion.Efa.Views.PersonalArea;
     using Com.Mentz.Companion.Template.Sidebar;
-
     using Com.Mentz.Common.Efa.Content;
     using Com.Mentz.Common.Efa.Views;
     using Com.Mentz.Common.I18n;
