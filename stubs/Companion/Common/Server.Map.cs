@@ -13,7 +13,7 @@ namespace Com.Mentz.Common.Efa.Server
         public static List<Odv> GetMapPoints(Position centre, string drawClasses)
         {
             string[] classes = drawClasses.Split(':');
-            return Data.Points.Where(p => classes.Contains(p.PointClass) && Math.Abs(p.Latitude - centre.Latitude) < 0.03 && Math.Abs(p.Longitude - centre.Longitude) < 0.045).ToList();
+            return Data.Points.Where(p => classes.Contains(p.PointClass ?? p.Kind) && Math.Abs(p.Latitude - centre.Latitude) < 0.03 && Math.Abs(p.Longitude - centre.Longitude) < 0.045).ToList();
         }
     }
 }

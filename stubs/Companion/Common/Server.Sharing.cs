@@ -27,7 +27,7 @@ namespace Com.Mentz.Common.Efa.Server
         public static List<Odv> FindSharingStation(string sharingRefId)
         {
             var serializer = new DataContractJsonSerializer(typeof(Odv));
-            return Data.Points.Where(p => p.ForeignKey == sharingRefId && p.CoordInfoDetail?.Station != null).Select(p =>
+            return Data.Points.Where(p => sharingRefId != null && p.ForeignKey == sharingRefId && p.CoordInfoDetail?.Station != null).Select(p =>
             {
                 var stream = new MemoryStream();
                 serializer.WriteObject(stream, p);

@@ -69,7 +69,7 @@ namespace Com.Mentz.Companion.Efa.Views.Point
             foreach (OdvOptionViewType type in types)
             {
                 ICommand command = new Command(() => OdvOptionViewClicked?.Invoke(this, new OdvOptionViewClickedEventArgs(type)));
-                Children.Add(Registry.Create<OdvOptionViewItem>(new object[] { type.ToString(), new[] { command } }));
+                Children.Add(Registry.Create<OdvOptionViewItem>(type.ToString(), new[] { command }));
             }
         }
 
@@ -195,7 +195,7 @@ namespace Com.Mentz.Common.Maps
                     var odv = row.BindingContext as Odv;
                     if (odv != null && row.AutomationId == null)
                     {
-                        row.Text = odv.Name + " (" + (odv.Type ?? odv.PointClass) + ")";
+                        row.Text = odv.Name + " (" + (odv.PointClass ?? odv.Type) + ")";
                         row.AutomationId = "Map.Point." + odv.Id;
                     }
                 };

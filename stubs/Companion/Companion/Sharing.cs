@@ -199,7 +199,7 @@ namespace Mentz.Companion.Views.ModeSharing
             switch (odv.Type)
             {
                 case "stadtmobil":
-                    return Registry.Create<View>("StadtmobilModeSharerContentView", odv);
+                    return Registry.CreateNamed<View>("StadtmobilModeSharerContentView", odv);
                 case "nextbike":
                     return Registry.Create<SharingVehicleStationDetailView>(odv, false);
                 default:
@@ -362,7 +362,7 @@ namespace Com.Mentz.Companion.Template.Page
         public ModeSharingVehicleSelectionPage(string foreignKey)
         {
             Title = I18n.Get("ModeSharing_VehicleSelection");
-            Registry.Create<ModeSharingBookingSelectionPageController>(new object[] { foreignKey, this }).StartCoordRequest();
+            Registry.Create<ModeSharingBookingSelectionPageController>(foreignKey, this).StartCoordRequest();
         }
 
         public void OnCommandTriggered(object sender, MentzCommand command)
