@@ -1,27 +1,10 @@
 // Stand-in for the framework's stop finder, point rows and point view models (Com.Mentz.Companion.*.Point).
-using Com.Mentz.Common.Commands;
+using System.Linq;
+using System;
 using Com.Mentz.Common.Efa.Basic;
-using Com.Mentz.Common.Efa.Realtime;
-using Com.Mentz.Common.Http;
-using Com.Mentz.Common.LayerUtil;
-using Com.Mentz.Common.Maps.Basic;
-using Com.Mentz.Common.Maps;
-using Com.Mentz.Common.ModeSharing.Basics;
-using Com.Mentz.Common.Profile;
-using Com.Mentz.Common.Util.Basic;
 using Com.Mentz.Common.Util.Helpers;
 using Com.Mentz.Common.Util;
 using Com.Mentz.Common.ViewModels;
-using Com.Mentz.Common.Views.CustomSwipeGrid;
-using Com.Mentz.Common.Views;
-using Com.Mentz.Companion.ViewModels.Trips;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Linq;
-using System.Runtime.Serialization;
-using System.Threading.Tasks;
-using System.Windows.Input;
-using System;
 using Xamarin.Forms;
 
 namespace Com.Mentz.Companion.ViewModels.Point
