@@ -17,7 +17,7 @@ namespace Com.Mentz.Common.Util.Helpers
     public static class ImageHelper
     {
         /// <summary>Folder of the images the app bundles (the host copies the app's drawables there).</summary>
-        public static string ImageFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources", "drawable");
+        public static string ImageFolder { get; } = Path.Combine(AppContext.BaseDirectory, "Resources", "drawable");
 
         public static ImageSource GetImageSource(string name, bool flag = false)
         {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Com.Mentz.Common.Efa.Basic;
+using Com.Mentz.Common.Util.Helpers;
 
 namespace Com.Mentz.Common.Efa.Server
 {
@@ -29,7 +30,7 @@ namespace Com.Mentz.Common.Efa.Server
         /// <summary>The stop's departures from the given date and time on, in planned order.</summary>
         public static List<Departure> GetDepartures(string stopId, DateTime from)
         {
-            long fromStamp = from.Ticks / 10000;
+            long fromStamp = DateTimeHelper.ToStamp(from);
             return Data.Departures.Where(d => d.StopId == stopId)
                 .Select(d => new Departure
                 {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Com.Mentz.Common.Efa.Basic;
+using Com.Mentz.Common.Util.Helpers;
 
 namespace Com.Mentz.Common.Efa.Server
 {
@@ -94,7 +95,7 @@ namespace Com.Mentz.Common.Efa.Server
         /// <summary>A trip of the file on the requested date, or on the next day when it leaves before the requested time.</summary>
         static Trip Place(TripData data, DateTime from)
         {
-            DateTime date = At(from, data.Legs[0].Dep) < from.Ticks / 10000 ? from.Date.AddDays(1) : from.Date;
+            DateTime date = At(from, data.Legs[0].Dep) < DateTimeHelper.ToStamp(from) ? from.Date.AddDays(1) : from.Date;
             long last = 0;
             Func<string, long> stamp = time =>
             {

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using Com.Mentz.Common.Efa.Basic;
+using Com.Mentz.Common.Util.Helpers;
 using Com.Mentz.Common.Util;
 
 namespace Com.Mentz.Common.Efa.Server
@@ -51,7 +52,7 @@ namespace Com.Mentz.Common.Efa.Server
         public static long At(DateTime date, string timeOfDay, int dayOffset = 0)
         {
             TimeSpan time = TimeSpan.ParseExact(timeOfDay, "hh\\:mm", CultureInfo.InvariantCulture);
-            return (date.Date.AddDays(dayOffset) + time).Ticks / 10000;
+            return DateTimeHelper.ToStamp(date.Date.AddDays(dayOffset) + time);
         }
 
         static bool Contains(string text, string part)
