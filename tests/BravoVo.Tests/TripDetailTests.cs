@@ -54,7 +54,7 @@ namespace BravoVo.Tests
 
             host.Run("back");
             screen = host.Run("tap 09:00");
-            Assert.Equal("EnterVehicle ExitVehicle EnterVehicle ExitVehicle EnterVehicle ExitVehicleAndReachedDestination", Steps(screen));
+            Assert.Equal("EnterVehicle ExitVehicleAndWalk EnterVehicle ExitVehicle EnterVehicle ExitVehicleAndReachedDestination", Steps(screen));
             Assert.Contains("DistanceAndDuration] \"1,8 km, 8 min\"", screen);
             host.Run("tap Ausleihe starten");
             Assert.IsType<ModeSharingVehicleSelectionPage>(Shown);
@@ -68,7 +68,7 @@ namespace BravoVo.Tests
         }
 
         [Fact]
-        public void StepMenuListsTheActionsThatApplyAndTierHintsOpenTheDisruptionPage()
+        public void StepMenuListsTheActionsThatApplyAndRunsThem()
         {
             var host = Search();
             host.Run("tap 09:00");
@@ -79,6 +79,31 @@ namespace BravoVo.Tests
             Assert.IsType<DisruptionLineDetailPage>(Shown);
             Assert.Contains("Image \"line_tier_107\"", screen);
             Assert.Contains("Text] \"E-Scooter nur in den markierten Flächen abstellen\"", screen);
+
+            host.Run("back");
+            Assert.Contains("actions \"Mannheim, Hauptbahnhof\" [Auf Karte anzeigen] [Abbrechen]", host.Run("tap ContentView.View.ExitVehicleAndWalkInstruction"));
+            host.Run("choose Abbrechen");
+            host.Run("tap 49 min");
+            host.Run("back");
+            Assert.IsType<TripPage>(Shown);
+
+            host.Run("tap 08:05");
+            host.Run("tap S-Bahn S1");
+            host.Run("choose Linienverlauf anzeigen");
+            Assert.Equal("de:08222:2471 de:08222:6630 de:08221:1300 de:08221:1201", string.Join(" ", BindableLayout.GetItemsSource(Find(Shown, "Map")).Cast<Odv>().Select(o => o.Id)));
+            host.Run("back");
+            host.Run("tap Straßenbahn 1");
+            host.Run("choose Verbindung ohne diese Linie");
+            Assert.Equal("Base 12:10 23:40 07:30 Base 06:35 Additional 09:00 10:15", Sections());
+
+            host.Run("tap 12:10");
+            host.Run("tap S-Bahn S2");
+            host.Run("choose Später fahren");
+            Assert.Equal("Base 23:40 Base 06:35 08:05 12:10 07:30 Additional 09:00 10:15", Sections());
+            host.Run("tap 23:40");
+            host.Run("tap Straßenbahn 5");
+            host.Run("choose Früher fahren");
+            Assert.Equal("Base 23:40 Base 06:35 08:05 12:10 07:30 Additional 09:00 10:15", Sections());
         }
 
         [Fact]

@@ -22,6 +22,11 @@ namespace BravoVo.Tests
             return element.AutomationId == id ? element : ((IElementController)element).LogicalChildren.Select(c => Find(c, id)).FirstOrDefault(e => e != null);
         }
 
+        protected static List<RALSATOTripViewModel> Rows() => ((IEnumerable<object>)BindableLayout.GetItemsSource(Find(Shown, "TripPage.Results"))).Cast<RALSATOTripViewModel>().ToList();
+
+        /// <summary>The results' departure times, each section header by its kind.</summary>
+        protected static string Sections() => string.Join(" ", Rows().Select(r => r.ViewType == TripViewModel.TripViewType.Normal ? r.TripDepartureTime : r.ViewType.ToString()));
+
         protected static Host Search()
         {
             var host = AppFixture.Start();
@@ -44,15 +49,13 @@ namespace BravoVo.Tests
 
     public class TripTests : TripSearch
     {
-        static List<RALSATOTripViewModel> Rows() => ((IEnumerable<object>)BindableLayout.GetItemsSource(Find(Shown, "TripPage.Results"))).Cast<RALSATOTripViewModel>().ToList();
-
         [Fact]
         public void SearchShowsDatedSectionsWithITLastThenAlternatives()
         {
             string screen = Search().Run("");
             List<RALSATOTripViewModel> rows = Rows();
 
-            Assert.Equal("Base 08:05 12:10 23:40 07:30 Base 06:35 Additional 09:00 10:15", string.Join(" ", rows.Select(r => r.ViewType == TripViewModel.TripViewType.Normal ? r.TripDepartureTime : r.ViewType.ToString())));
+            Assert.Equal("Base 08:05 12:10 23:40 07:30 Base 06:35 Additional 09:00 10:15", Sections());
             Assert.StartsWith("Heute, ", rows[0].PTHeaderText);
             Assert.StartsWith("Morgen, ", rows[5].PTHeaderText);
             Assert.Contains("Label \"Alternativen\"", screen);

@@ -79,10 +79,11 @@ namespace Com.Mentz.Common.Efa.Server
 
     public static partial class EfaServer
     {
-        /// <summary>The trips from origin to destination leaving within 24 hours from the given time, by category.</summary>
-        public static ILookup<string, Trip> GetTrips(string originId, string destinationId, DateTime from)
+        /// <summary>The trips from origin to destination leaving within 24 hours from the given time, or before it, by category; none riding the excluded line.</summary>
+        public static ILookup<string, Trip> GetTrips(string originId, string destinationId, DateTime from, bool before = false, string excludedLineId = null)
         {
-            return Data.Trips.Where(t => t.Origin == originId && t.Destination == destinationId).ToLookup(t => t.Category, t => Place(t, from));
+            return Data.Trips.Where(t => t.Origin == originId && t.Destination == destinationId && (excludedLineId == null || t.Legs.All(l => l.Line.EfaLineID != excludedLineId)))
+                .ToLookup(t => t.Category, t => Place(t, from, before));
         }
 
         /// <summary>A point of the file as the stop of a leg, with that leg's platform.</summary>
@@ -92,10 +93,11 @@ namespace Com.Mentz.Common.Efa.Server
             return new Odv { Id = p.Id, Kind = p.Kind, Type = p.Type, Name = p.Name, PlaceName = p.PlaceName, ForeignKey = p.ForeignKey, Latitude = p.Latitude, Longitude = p.Longitude, Links = p.Links, PlatformString = platform };
         }
 
-        /// <summary>A trip of the file on the requested date, or on the next day when it leaves before the requested time.</summary>
-        static Trip Place(TripData data, DateTime from)
+        /// <summary>A trip of the file on the requested date, or on the next day when it leaves before the requested time (the day before when it leaves after it and trips before it are asked for).</summary>
+        static Trip Place(TripData data, DateTime from, bool before)
         {
-            DateTime date = At(from, data.Legs[0].Dep) < DateTimeHelper.ToStamp(from) ? from.Date.AddDays(1) : from.Date;
+            long departure = At(from, data.Legs[0].Dep), requested = DateTimeHelper.ToStamp(from);
+            DateTime date = before ? (departure > requested ? from.Date.AddDays(-1) : from.Date) : departure < requested ? from.Date.AddDays(1) : from.Date;
             long last = 0;
             Func<string, long> stamp = time =>
             {

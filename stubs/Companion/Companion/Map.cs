@@ -249,6 +249,7 @@ namespace Com.Mentz.Companion.Template.Page
         readonly MentzMapView _mapView = new MentzMapView();
         readonly StackLayout _options = new StackLayout { IsVisible = false };
         Position _centre = new Position(EfaServer.Data.DefaultLatitude, EfaServer.Data.DefaultLongitude);
+        List<Odv> _stops;
 
         public MapDetailPage()
         {
@@ -287,9 +288,11 @@ namespace Com.Mentz.Companion.Template.Page
         {
         }
 
+        /// <summary>A line's stops as the map's points.</summary>
         public MapDetailPage(Line line, List<Odv> stops) : this()
         {
-            CentreOn(stops?.FirstOrDefault());
+            _stops = stops;
+            LoadPoints();
         }
 
         public MapDetailPage(Odv odv, Line line, List<Odv> stops) : this()
@@ -343,11 +346,11 @@ namespace Com.Mentz.Companion.Template.Page
             return Keys.MapFilter_CheckedValue.Equals(ProfileManager.Instance.GetAppSetting(key));
         }
 
-        /// <summary>Asks the server for the points around the centre with the draw classes of the layers switched on.</summary>
+        /// <summary>Asks the server for the points around the centre with the draw classes of the layers switched on; a line's stops are shown as they are.</summary>
         void LoadPoints()
         {
             string drawClasses = string.Concat(AppConfig.Instance.MapFilters.Where(f => f.PointClass != null && IsOn(f.Key)).Select(f => ":" + f.PointClass)) + AppConfig.Instance.RequestCustomizer.GetAdditionalDrawClassesPoints();
-            BindableLayout.SetItemsSource(_mapView, EfaServer.GetMapPoints(_centre, drawClasses));
+            BindableLayout.SetItemsSource(_mapView, _stops ?? EfaServer.GetMapPoints(_centre, drawClasses));
         }
 
         void CentreOnPosition()

@@ -102,6 +102,11 @@ namespace Com.Mentz.Common.Page
             return Navigation.PopAsync();
         }
 
+        public Task PopToRootAsync()
+        {
+            return Navigation.PopToRootAsync();
+        }
+
         public void SwitchToSection(string sectionId, Type pageType)
         {
             var flyout = (FlyoutPage)MasterDetailPage;

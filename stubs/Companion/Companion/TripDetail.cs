@@ -21,8 +21,11 @@ namespace Com.Mentz.Companion.Template.Page
         public TripDetailPage(Trip trip)
         {
             Title = I18n.Get("TripDetail_Title");
+            Trip = trip;
             TripView overview = Registry.CreateNamed<TripView>("TripDetailOverView");
-            overview.BindingContext = Registry.CreateNamed<TripViewModel>("TripDetailOverviewViewModel", trip);
+            TripViewModel overviewModel = Registry.CreateNamed<TripViewModel>("TripDetailOverviewViewModel", trip);
+            overviewModel.ViewClickCommand = null;
+            overview.BindingContext = overviewModel;
             var steps = new StackLayout { Spacing = 0, Children = { overview } };
             foreach (TripEvent tripEvent in TripEventBuilder.Build(trip))
             {
@@ -32,6 +35,8 @@ namespace Com.Mentz.Companion.Template.Page
             }
             Content = new ScrollView { Content = steps };
         }
+
+        public Trip Trip { get; }
     }
 
     /// <summary>Tickets: a header per ticket group (a tap shows that group's tickets), one row per ticket.</summary>

@@ -48,10 +48,10 @@ namespace Com.Mentz.Companion.Controller.Page
         {
         }
 
-        /// <summary>Asks the journey planner for trips and hands them, the active category first, to the collections.</summary>
-        public void StartTripRequest(Odv origin, Odv destination, DateTime when)
+        /// <summary>Asks the journey planner for trips after the time, or before it, without the excluded line, and hands them, the active category first, to the collections.</summary>
+        public void StartTripRequest(Odv origin, Odv destination, DateTime when, bool before = false, string excludedLineId = null)
         {
-            foreach (IGrouping<string, Trip> category in Com.Mentz.Common.Efa.Server.EfaServer.GetTrips(origin.Id, destination.Id, when).OrderBy(c => c.Key != GetActiveTripCategoryKey()))
+            foreach (IGrouping<string, Trip> category in Com.Mentz.Common.Efa.Server.EfaServer.GetTrips(origin.Id, destination.Id, when, before, excludedLineId).OrderBy(c => c.Key != GetActiveTripCategoryKey()))
             {
                 AddViewModelsToCollection(category.Key, category.Select(t => Registry.Create<TripViewModel>(t, null)).ToList());
             }
@@ -121,7 +121,19 @@ namespace Com.Mentz.Companion.Template.Page
             ShowPoints();
         }
 
-        void Search()
+        void Search() => Search(false, null);
+
+        /// <summary>Searches again for the trips leaving after the given trip, or before it.</summary>
+        public void Shift(Trip trip, bool earlier)
+        {
+            DateTime when = DateTimeHelper.ToDateTime(trip.PlannedDepartureStamp).AddMinutes(earlier ? -1 : 1);
+            _date.Text = when.ToString("dd.MM.yyyy");
+            _time.Text = when.ToString("HH:mm");
+            Search(earlier, null);
+        }
+
+        /// <summary>Searches at the entered time for the trips leaving after it, or before it, leaving out those riding the excluded line.</summary>
+        public void Search(bool before, string excludedLineId)
         {
             if (Point("TripOrigin") == null || Point("TripDestination") == null)
             {
@@ -132,7 +144,7 @@ namespace Com.Mentz.Companion.Template.Page
             _controller?.ActiveTripResults?.Clear();
             _controller = Registry.Create<TripPageController>();
             _controller.ControllerListener = this;
-            _controller.StartTripRequest(Point("TripOrigin"), Point("TripDestination"), when);
+            _controller.StartTripRequest(Point("TripOrigin"), Point("TripDestination"), when, before, excludedLineId);
             _noTrips.IsVisible = _controller.ActiveTripResults == null;
         }
 
@@ -683,7 +695,7 @@ namespace Com.Mentz.Companion.Efa.Views.Trips
             }
         }
 
-        /// <summary>Shows the step on the map (where getting off, the stop before), its hints, its tickets or the surrounding map.</summary>
+        /// <summary>Shows the step on the map (where getting off, the stop before), its hints, its tickets, the surrounding map or its leg's stops; or searches again later, earlier or without its line.</summary>
         public virtual void HandleContextMenuResponse()
         {
             Func<string, bool> chosen = key => _action == Com.Mentz.Common.I18n.I18n.Get(key);
@@ -706,6 +718,30 @@ namespace Com.Mentz.Companion.Efa.Views.Trips
             {
                 Device.OpenUri(new Uri(_surroundingMapUrl));
             }
+            else if (chosen("TripDetail_ActionSheetEntry_ShowLineStopSequence"))
+            {
+                TripEvent start = _tripEvent;
+                while (start.Predecessor != null && start.ActionName != "ENTER_VEHICLE" && start.ActionName != "ENTER_DRIVING")
+                {
+                    start = start.Predecessor;
+                }
+                List<Odv> stops = new[] { start.Location }.Concat(start.ChildEvents.Select(c => c.Location)).Concat(new[] { start.Successor.Location }).ToList();
+                Push(Registry.Create<Com.Mentz.Companion.Template.Page.MapDetailPage>(line, stops));
+            }
+            else if (chosen("TripDetail_ActionSheetEntry_ShiftTripEarlier") || chosen("TripDetail_ActionSheetEntry_ShiftTripLater") || chosen("TripDetail_ActionSheetEntry_TripWithoutLine"))
+            {
+                Trip trip = ((Com.Mentz.Companion.Template.Page.TripDetailPage)Com.Mentz.Common.Page.NavigationManager.Instance.CurrentPage).Trip;
+                Com.Mentz.Common.Page.NavigationManager.Instance.PopToRootAsync();
+                var tripPage = (Com.Mentz.Companion.Template.Page.TripPage)Com.Mentz.Common.Page.NavigationManager.Instance.CurrentPage;
+                if (chosen("TripDetail_ActionSheetEntry_TripWithoutLine"))
+                {
+                    tripPage.Search(false, line.EfaLineID);
+                }
+                else
+                {
+                    tripPage.Shift(trip, chosen("TripDetail_ActionSheetEntry_ShiftTripEarlier"));
+                }
+            }
             ContextMenuEventTriggered?.Invoke(this, EventArgs.Empty);
         }
 
@@ -720,7 +756,13 @@ namespace Com.Mentz.Companion.Efa.Views.Trips
             HandleContextMenuResponse();
         }
 
-        protected bool IsInterchangeWithFakeFootwalk() => false;
+        /// <summary>Whether the step is the walk the journey planner puts between two rides at one stop: no distance, after a ride's arrival, before a ride.</summary>
+        protected bool IsInterchangeWithFakeFootwalk()
+        {
+            return _tripEvent.CurrentAction == TripEvent.Action.FOOTPATH && _tripEvent.Distance == 0 && _tripEvent.Predecessor?.ActionName == "ARRIVAL" && _tripEvent.Successor?.Line != null && !TripEventBuilder.IsWalk(_tripEvent.Successor.Line);
+        }
+
+        /// <summary>The operator's reporting service is not rebuilt, so no report is offered.</summary>
         protected bool ShowCreateReportOption() => false;
         protected bool ShowShiftEarlier() => true;
         protected bool ShowShiftLater() => true;
