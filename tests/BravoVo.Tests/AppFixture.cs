@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using AndroidHost;
+using Com.Mentz.Common.Profile;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,6 +16,13 @@ namespace BravoVo.Tests
         {
             string dataDir = Path.Combine(Path.GetTempPath(), "bravovo-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("BRAVOVO_DATA_DIR", dataDir);
+            return Restart();
+        }
+
+        /// <summary>Starts the app again as a fresh process does: the profile is read from its file anew.</summary>
+        public static Host Restart()
+        {
+            typeof(ProfileManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             return Host.Start();
         }
     }

@@ -45,7 +45,7 @@ namespace BravoVo.Tests
             Assert.Contains("[Map.Point.nextbike:4711] \"Wasserturm (nextbike)\"", screen);
             Assert.Contains("[Map.Point.de:08222:2417] \"Paradeplatz (stop)\"", screen);
             Assert.DoesNotContain("(tier)", screen);
-            ProfileManager.Setup();
+            AppFixture.Restart();
             Assert.Equal(Keys.MapFilter_CheckedValue, ProfileManager.Instance.GetAppSetting("ShowBikeSharing"));
         }
 

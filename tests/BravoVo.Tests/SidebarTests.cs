@@ -92,7 +92,7 @@ namespace BravoVo.Tests
                 ProfileManager.Instance.AddAppSetting("IsPersonalAreaPanelExpanded", stored);
             }
 
-            string screen = Host.Start().Run("flyout");
+            string screen = AppFixture.Restart().Run("flyout");
             Assert.Equal(expanded, screen.Contains("[PersonalArea.Odvs]"));
             Assert.Equal(expanded ? 180 : 0, ((Image)Find(Main.Flyout, "MasterPage.PersonalArea.Image.Extender")).Rotation);
         }
@@ -104,7 +104,7 @@ namespace BravoVo.Tests
             host.Run("flyout");
 
             Assert.DoesNotContain("[PersonalArea.Odvs]", host.Run("tap MasterPage.PersonalArea.Image.Extender"));
-            host = Host.Start();
+            host = AppFixture.Restart();
             host.Run("flyout");
             Assert.DoesNotContain("[PersonalArea.Odvs]", host.Run(""));
             Assert.Contains("[PersonalArea.Odvs]", host.Run("tap MasterPage.PersonalArea.Image.Extender"));
@@ -150,7 +150,7 @@ namespace BravoVo.Tests
             }
             Assert.DoesNotContain("View.MessageOfTheDay", host.Run(""));
 
-            host = Host.Start();
+            host = AppFixture.Restart();
             host.Run("flyout");
             Assert.DoesNotContain("View.MessageOfTheDay", host.Run("tap Sidebar.Entry.Trip"));
         }

@@ -70,7 +70,7 @@ namespace BravoVo.Tests
                 Vias = { new Via { Point = EfaServer.GetPoint("de:08222:2471") } }
             });
 
-            var host = Host.Start();
+            var host = AppFixture.Restart();
             host.Run("flyout");
             string screen = host.Run("tap Sidebar.Entry.Favourites").Replace("\r", "");
 

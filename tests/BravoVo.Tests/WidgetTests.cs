@@ -3,6 +3,7 @@ using System.Reflection;
 using Android.Stub;
 using BravoVo.Droid;
 using BravoVo.Droid.Widget;
+using Com.Mentz.Common.Efa.Server;
 using Com.Mentz.Common.Profile;
 using Xunit;
 
@@ -20,6 +21,9 @@ namespace BravoVo.Tests
             Assert.Contains("widget 7: result Ok", host.Run("tap Paradeplatz"));
             Assert.Equal("de:08222:2417", ProfileManager.Instance.Data.WidgetStops["7"].Id);
             Assert.DoesNotContain(Phone.Current.Activities, a => a is RALSATODepartureWidgetConfigureActivity);
+            // The widget's set-up keeps the running app's profile, so the sidebar follows a new favourite.
+            ProfileManager.Instance.AddFavouriteOdv(EfaServer.GetPoint("de:08222:2417"));
+            Assert.Contains("[FavouriteOdvView.Label.PointName] \"Paradeplatz\"", host.Run("flyout"));
 
             typeof(ProfileManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             string screen = host.Run("widget update");

@@ -193,8 +193,13 @@ namespace Com.Mentz.Common.Profile
 
         static string FilePath => Path.Combine(DataFolder, "profile.json");
 
+        /// <summary>Reads the profile from its file; while the app runs, the profile that is there is kept.</summary>
         public static void Setup()
         {
+            if (_instance != null)
+            {
+                return;
+            }
             var profile = new ProfileManager();
             if (File.Exists(FilePath))
             {
