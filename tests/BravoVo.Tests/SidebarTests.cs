@@ -134,6 +134,7 @@ namespace BravoVo.Tests
         public void MessageOfTheDayShowsWithCloseButtonOnceLoadedAndEitherCloseEndsItForGood(string close)
         {
             Host host = AppFixture.Start();
+            Assert.Contains("[View.MessageOfTheDay.WebView]", host.Run(""));
             host.Run("flyout");
 
             string screen = host.Run("tap Sidebar.Entry.Trip");
@@ -151,6 +152,7 @@ namespace BravoVo.Tests
             Assert.DoesNotContain("View.MessageOfTheDay", host.Run(""));
 
             host = AppFixture.Restart();
+            Assert.DoesNotContain("View.MessageOfTheDay", host.Run(""));
             host.Run("flyout");
             Assert.DoesNotContain("View.MessageOfTheDay", host.Run("tap Sidebar.Entry.Trip"));
         }

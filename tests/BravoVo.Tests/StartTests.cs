@@ -21,6 +21,9 @@ namespace BravoVo.Tests
             Assert.IsType<App>(Application.Current);
             var mainPage = Assert.IsType<MainPage>(Application.Current.MainPage);
             Assert.IsType<TripPage>(((NavigationPage)mainPage.Detail).CurrentPage);
+            // The start section is shown as a switched-to one: with its message of the day, which closes.
+            Assert.Contains("MessageOfTheDayWebView [View.MessageOfTheDay.WebView] \"Bauarbeiten Kurpfalzbrücke", host.Run(""));
+            Assert.DoesNotContain("View.MessageOfTheDay", host.Run("tap Schließen"));
 
             string sidebar = host.Run("flyout");
             Assert.True(mainPage.IsPresented);

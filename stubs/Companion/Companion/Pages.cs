@@ -102,9 +102,9 @@ namespace Com.Mentz.Common.Page
             return Navigation.PopAsync();
         }
 
-        public void SwitchToSection(string sectionId, Type pageType)
+        public void SwitchToSection(string sectionId, Type pageType, FlyoutPage mainPage = null)
         {
-            var flyout = (FlyoutPage)MasterDetailPage;
+            var flyout = mainPage ?? (FlyoutPage)MasterDetailPage;
             Type previousPageType = CurrentPage?.GetType();
             var page = (Xamarin.Forms.Page)Registry.Construct(pageType, new object[0]);
             var mentzPage = page as MentzPage;
@@ -216,7 +216,7 @@ namespace Com.Mentz.Companion.Template.Page
                 Title = Com.Mentz.Common.I18n.I18n.Get("Sidebar_Title"),
                 Content = new ScrollView { Content = new StackLayout { Children = { Registry.Create<SidebarHeaderView>(), Registry.Create<PersonalAreaView>(), rental, entries } } }
             };
-            Detail = new NavigationPage(Registry.Create<TripPage>());
+            NavigationManager.Instance.SwitchToSection("Trip", typeof(TripPage), this);
         }
     }
 }
