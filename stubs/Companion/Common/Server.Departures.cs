@@ -39,7 +39,7 @@ namespace Com.Mentz.Common.Efa.Server
                     IsCanceled = d.IsCanceled,
                     Notes = d.Notes,
                     PlannedDepartureTime = At(from, d.Planned, d.DayOffset),
-                    RealtimeDepartureTime = At(from, d.Realtime ?? d.Planned, d.DayOffset),
+                    RealtimeDepartureTime = At(from, d.Realtime ?? d.Planned, d.DayOffset + (At(from, d.Realtime ?? d.Planned) + 43200000 < At(from, d.Planned) ? 1 : 0)),
                 })
                 .Where(d => d.PlannedDepartureTime >= fromStamp)
                 .OrderBy(d => d.PlannedDepartureTime)
