@@ -191,11 +191,14 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>The first visible element with that AutomationId, else with that text, else null.</summary>
+        /// <summary>The first (target "…#n": the n-th) visible element with that AutomationId, else with that text, else null.</summary>
         static Element Find(string target)
         {
+            Match numbered = Regex.Match(target, "^(.*)#(\\d+)$");
+            string name = numbered.Success ? numbered.Groups[1].Value : target;
+            int index = numbered.Success ? int.Parse(numbered.Groups[2].Value) - 1 : 0;
             List<Element> elements = Visible(Phone.ShownPages().LastOrDefault(), 0).Select(v => v.Element).ToList();
-            Element found = elements.FirstOrDefault(e => e.AutomationId == target) ?? elements.FirstOrDefault(e => TextOf(e) == target);
+            Element found = elements.Where(e => e.AutomationId == name).ElementAtOrDefault(index) ?? elements.Where(e => TextOf(e) == name).ElementAtOrDefault(index);
             if (found == null)
             {
                 Phone.Print("not found: " + target);
