@@ -122,11 +122,11 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>Clicks the element or its nearest clickable ancestor: SendClicked() (Button, ImageButton, MentzButton), else a tap gesture.</summary>
+        /// <summary>Clicks the element or its nearest clickable ancestor: SendClicked() (Button, ImageButton, MentzButton), else a tap gesture; nothing when it or an ancestor is disabled.</summary>
         void Tap(string target)
         {
             Element element = Find(target);
-            for (Element e = element; e != null && !(e is Page); e = e.Parent)
+            for (Element e = Disabled(element) ? null : element; e != null && !(e is Page); e = e.Parent)
             {
                 TapGestureRecognizer tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
                 if (e.GetType().GetMethod("SendClicked", Type.EmptyTypes) is MethodInfo sendClicked)
@@ -205,6 +205,8 @@ namespace AndroidHost
             }
             return found;
         }
+
+        static bool Disabled(Element element) => element != null && (element is VisualElement { IsEnabled: false } || Disabled(element.Parent));
 
         static IEnumerable<(Element Element, int Depth)> Visible(Element element, int depth)
         {
