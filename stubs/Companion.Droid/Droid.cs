@@ -28,7 +28,11 @@ namespace Com.Mentz.Common.Droid
             base.OnCreate();
             DependencyService.Register<IOpenExternalApp, OpenExternalApp>();
             DependencyService.Register<IDeviceAndAppInfo, DeviceAndAppInfo>();
-            Phone.Current.OnScan = text => DeviceInput.Scan(text);
+            DeviceInput.OpenScanner = () => Phone.Current.OnScan = text =>
+            {
+                Phone.Current.OnScan = null;
+                DeviceInput.Scan(text);
+            };
             Phone.Current.OnLocation = DeviceInput.SetPosition;
         }
     }

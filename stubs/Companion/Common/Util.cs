@@ -238,6 +238,7 @@ namespace Com.Mentz.Common.Util
     public static class DeviceInput
     {
         public static Action<string> PendingScan { get; set; }
+        public static Action OpenScanner { get; set; }
         public static Position? CurrentPosition { get; set; }
         public static event EventHandler PositionChanged;
 

@@ -75,6 +75,7 @@ namespace Com.Mentz.Companion.Views.ModeSharing
                     NavigationManager.Instance.CurrentPage.SetSnackbar(I18n.Get("ModeSharing_QRCode_Invalid"), MentzSnackbar.SnackbarDuration.Long);
                 }
             };
+            DeviceInput.OpenScanner?.Invoke();
         }
     }
 
