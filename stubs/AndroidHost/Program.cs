@@ -122,11 +122,11 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>Clicks the element or its nearest clickable ancestor: SendClicked() (Button, ImageButton, MentzButton), else a tap gesture.</summary>
+        /// <summary>Clicks the element or its nearest clickable ancestor: SendClicked() (Button, ImageButton, MentzButton), else a tap gesture; nothing when it or an ancestor is disabled.</summary>
         void Tap(string target)
         {
             Element element = Find(target);
-            for (Element e = element; e != null && !(e is Page); e = e.Parent)
+            for (Element e = Disabled(element) ? null : element; e != null && !(e is Page); e = e.Parent)
             {
                 TapGestureRecognizer tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
                 if (e.GetType().GetMethod("SendClicked", Type.EmptyTypes) is MethodInfo sendClicked)
@@ -191,17 +191,22 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>The first visible element with that AutomationId, else with that text, else null.</summary>
+        /// <summary>The first (target "…#n": the n-th) visible element with that AutomationId, else with that text, else null.</summary>
         static Element Find(string target)
         {
+            Match numbered = Regex.Match(target, "^(.*)#(\\d+)$");
+            string name = numbered.Success ? numbered.Groups[1].Value : target;
+            int index = numbered.Success ? int.Parse(numbered.Groups[2].Value) - 1 : 0;
             List<Element> elements = Visible(Phone.ShownPages().LastOrDefault(), 0).Select(v => v.Element).ToList();
-            Element found = elements.FirstOrDefault(e => e.AutomationId == target) ?? elements.FirstOrDefault(e => TextOf(e) == target);
+            Element found = elements.Where(e => e.AutomationId == name).ElementAtOrDefault(index) ?? elements.Where(e => TextOf(e) == name).ElementAtOrDefault(index);
             if (found == null)
             {
                 Phone.Print("not found: " + target);
             }
             return found;
         }
+
+        static bool Disabled(Element element) => element != null && (element is VisualElement { IsEnabled: false } || Disabled(element.Parent));
 
         static IEnumerable<(Element Element, int Depth)> Visible(Element element, int depth)
         {
