@@ -22,8 +22,14 @@ namespace BravoVo.Tests
         /// <summary>Starts the app again as a fresh process does: the profile is read from its file anew.</summary>
         public static Host Restart()
         {
-            typeof(ProfileManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ForgetProfile();
             return Host.Start();
+        }
+
+        /// <summary>Forgets the kept profile, as a fresh process has none, so the next set-up reads its file.</summary>
+        public static void ForgetProfile()
+        {
+            typeof(ProfileManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Android.Stub;
 using BravoVo.Droid;
 using BravoVo.Droid.Widget;
@@ -25,7 +24,7 @@ namespace BravoVo.Tests
             ProfileManager.Instance.AddFavouriteOdv(EfaServer.GetPoint("de:08222:2417"));
             Assert.Contains("[FavouriteOdvView.Label.PointName] \"Paradeplatz\"", host.Run("flyout"));
 
-            typeof(ProfileManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            AppFixture.ForgetProfile();
             string screen = host.Run("widget update");
 
             Assert.Matches(@"widget 7: Mannheim, Paradeplatz \| \w+ [^|]+ \d\d:\d\d", screen);
