@@ -151,5 +151,19 @@ namespace BravoVo.Tests
 
             Assert.Equal(enabled, host.Run("").Contains("[Snackbar] \"stadtmobil App nicht gefunden\""));
         }
+
+        [Theory]
+        [InlineData(true, "open https://play.google.com/store/apps/details?id=de.stadtmobil")]
+        [InlineData(false, "not tappable: Jetzt buchen")]
+        public void StadtmobilStationWithoutCarCountOrVehiclesShowsNoneFreeAndBooksThroughTheAndroidStore(bool hasStation, string booking)
+        {
+            Host host = AppFixture.Start();
+            var station = hasStation ? new Odv.Station { IosURI = "stadtmobil://station/1", Vehicles = null } : null;
+            var view = new RALSATOStadtmobilModeSharerContentView(new Odv { Type = "stadtmobil", CoordInfoDetail = new Odv.CoordInfo { ProviderID = "stadtmobil", Station = station } });
+            NavigationManager.Instance.PushAsync(new ContentPage { Content = view }, false, false);
+
+            Assert.Contains("Label \"0 Fahrzeuge verfügbar\"", host.Run(""));
+            Assert.Contains(booking, host.Run("tap Jetzt buchen"));
+        }
     }
 }

@@ -50,7 +50,7 @@ namespace BravoVo.Tests
 
             string screen = host.Run("flyout");
             Assert.Contains("[FavouriteOdvView.Label.PointName] \"Paradeplatz\"\n", screen);
-            Assert.Contains("[FavouriteOdvView.Label.PlaceName] \"\"\n", screen);
+            Assert.Contains("[FavouriteOdvView.Label.Distance] \"\"\n", screen);
             Assert.Contains("Label \"Linie 5: Zwischen Paradeplatz und Hauptbahnhof Ersatzverkehr mit Bussen.\"", screen);
 
             Assert.Contains("\"370 m\"", host.Run("location 49.4840 8.4680"));

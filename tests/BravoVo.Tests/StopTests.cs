@@ -97,6 +97,7 @@ namespace BravoVo.Tests
 
         [Theory]
         [InlineData(420, "#FFD00000", "00:02", "13.01.25")]
+        [InlineData(240, "#FF008000", "23:59", "13.01.25")]
         [InlineData(59, "#FF008000", "23:55", "13.01.25")]
         [InlineData(0, "#FF008000", "23:55", "13.01.25")]
         [InlineData(-60, "#FF000000", "23:54", "13.01.25")]
@@ -104,10 +105,11 @@ namespace BravoVo.Tests
         {
             AppFixture.Start();
             long planned = EfaServer.At(new DateTime(2025, 1, 13), "23:55");
-            var viewModel = (RALSATODepartureViewModel)Registry.Create<DepartureViewModel>(DepartureViewType.Default,
-                new Departure { Line = new Line(), PlannedDepartureTime = planned, RealtimeDepartureTime = planned + delaySeconds * 1000 });
+            var departure = new Departure { Line = new Line(), PlannedDepartureTime = planned, RealtimeDepartureTime = planned + delaySeconds * 1000 };
+            var viewModel = (RALSATODepartureViewModel)Registry.Create<DepartureViewModel>(DepartureViewType.Default, departure);
 
             Assert.Equal(color, viewModel.DelayLabelTextColor.ToHex());
+            Assert.Equal(color, ((RALSATODepartureViewModelSimple)Registry.Create<DepartureViewModelSimple>(DepartureViewType.Simple, departure)).DelayLabelTextColor.ToHex());
             Assert.Equal(time, viewModel.DelayLabelText);
             Assert.Equal(date, viewModel.DateLabelText);
         }

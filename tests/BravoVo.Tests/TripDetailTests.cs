@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using BravoVo.ViewModels;
 using BravoVo.Views;
 using Com.Mentz.Common.Efa.Basic;
+using Com.Mentz.Common.Efa.Views;
 using Com.Mentz.Common.ViewModels.Ticketing;
 using Com.Mentz.Common.Util;
 using Com.Mentz.Companion.Efa.Views.Trips;
@@ -175,14 +176,17 @@ namespace BravoVo.Tests
         [InlineData("S1", 1, "ENTER", "Paradeplatz: Tickets anzeigen, Hinweise anzeigen, Auf Karte anzeigen, Verbindung ohne diese Linie, Linienverlauf anzeigen, Früher fahren, Später fahren, Umgebungsplan")]
         [InlineData("stadtmobil", 96, "ENTER", "stadtmobil Station - N 2, 68161 Mannheim: Tickets anzeigen, Auf Karte anzeigen, Linienverlauf anzeigen, Früher fahren, Später fahren, Umgebungsplan")]
         [InlineData("S1", 1, "GETOFF", "Paradeplatz: Tickets anzeigen, Hinweise anzeigen, Auf Karte anzeigen, Verbindung ohne diese Linie, Linienverlauf anzeigen, Früher fahren, Später fahren")]
+        [InlineData(null, 0, "ENTER", "Paradeplatz: Tickets anzeigen, Hinweise anzeigen, Auf Karte anzeigen, Früher fahren, Später fahren, Umgebungsplan")]
+        [InlineData("TIER", 99, "NOWHERE", "TIER 4711: Tickets anzeigen, Hinweise anzeigen, Früher fahren, Später fahren")]
         public void StepMenuOffersTheActionsThatApplyToTheStep(string number, int code, string kind, string actions)
         {
             AppFixture.Start();
             var station = new Odv { CoordInfoDetail = new Odv.CoordInfo { Station = new Odv.Station { Address = "N 2, 68161 Mannheim" } } };
             var tripEvent = new TripEvent
             {
-                Line = new Line { Number = number, MotTypeOrCode = code, EfaLineID = "l" },
-                Location = kind == "GETOFF" ? new Odv { Name = "Paradeplatz" } : new Odv { Name = "Paradeplatz", Latitude = 49.5, Links = { new Odv.Link { Label = "SM", Url = "p.pdf" } } },
+                Line = number == null ? null : new Line { Number = number, MotTypeOrCode = code, EfaLineID = "l" },
+                LocationText = "4711",
+                Location = kind == "NOWHERE" ? null : kind == "GETOFF" ? new Odv { Name = "Paradeplatz" } : new Odv { Name = "Paradeplatz", Latitude = 49.5, Links = { new Odv.Link { Label = "SM", Url = "p.pdf" } } },
                 CurrentAction = kind == "GETOFF" ? TripEvent.Action.GETOFF : TripEvent.Action.ENTER,
                 Predecessor = new TripEvent { Location = new Odv { Latitude = 49.5 } },
                 Notes = { new Note() },
@@ -190,6 +194,21 @@ namespace BravoVo.Tests
                 VehicleInfo = station,
             };
             Assert.Equal(actions, new Menu(tripEvent).Actions);
+        }
+
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void StadtmobilBookingWithoutStationOrCarCountStillShowsItsButton(bool hasStation, bool enabled)
+        {
+            AppFixture.Start();
+            var vehicleInfo = new Odv { Type = "stadtmobil", CoordInfoDetail = hasStation ? new Odv.CoordInfo { ProviderID = "stadtmobil", Station = new Odv.Station() } : null };
+            var tripEvent = new TripEvent { ActionName = "ENTER_DRIVING", Line = new Line { Number = "stadtmobil", MotTypeOrCode = 96 }, Location = new Odv(), BookingInfo = new BookingInfo { Label = "stadtmobil Station N 2" }, VehicleInfo = vehicleInfo, Successor = new TripEvent() };
+            var step = Registry.Create<TripEventVisualizer>(tripEvent, null, null);
+            step.Build();
+
+            Assert.Equal(enabled, ((VisualElement)MapTests.All(step).OfType<MentzButton>().Single().Parent).IsEnabled);
+            Assert.DoesNotContain(MapTests.All(step).OfType<Label>(), l => l.Text?.EndsWith("verfügbar") == true);
         }
 
         [Theory]

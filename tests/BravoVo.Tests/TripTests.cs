@@ -5,6 +5,7 @@ using AndroidHost;
 using BravoVo.ViewModels;
 using Com.Mentz.Common.Efa.Basic;
 using Com.Mentz.Common.Efa.Content;
+using Com.Mentz.Common.Efa.Server;
 using Com.Mentz.Common.Util;
 using Com.Mentz.Companion.ViewModels.Trips;
 using Xamarin.Forms;
@@ -86,6 +87,20 @@ namespace BravoVo.Tests
             string screen = host.Run("tap TripPage.Search");
             Assert.Contains("Label \"Keine Verbindungen gefunden\"", screen);
             Assert.DoesNotContain("RALSATOTripView", screen);
+        }
+
+        [Fact]
+        public void ClearedResultsPlaceNewAlternativesAfresh()
+        {
+            AppFixture.Start();
+            var results = new RALSATOTripResultViewModelCollectionMultimodal();
+            Func<List<TripViewModel>> alternatives = () => new[] { "09:00", "10:15" }.Select(t => EfaServer.At(DateTime.Today, t))
+                .Select(stamp => Registry.Create<TripViewModel>(new Trip { PlannedDepartureStamp = stamp, RealtimeDepartureStamp = stamp }, null)).ToList();
+            results.AddAlternativeItems(alternatives());
+            results.Clear();
+            results.AddAlternativeItems(alternatives());
+
+            Assert.Equal("Additional 09:00 10:15", string.Join(" ", results.Items.Cast<RALSATOTripViewModel>().Select(r => r.ViewType == TripViewModel.TripViewType.Normal ? r.TripDepartureTime : r.ViewType.ToString())));
         }
 
         [Theory]

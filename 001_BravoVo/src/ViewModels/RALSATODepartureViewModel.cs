@@ -118,9 +118,8 @@ namespace BravoVo.ViewModels
                 // The stamps are in milliseconds, so 60000 gives whole minutes. Integer division
                 // rounds toward zero, e.g. 59 s late gives 0 and counts as on time.
                 long diffMin = (Departure.RealtimeDepartureTime - Departure.PlannedDepartureTime) / 60000;
-                // Any positive minute counts as delayed, so in the next branch only 0 can still
-                // match.
-                if (diffMin > 0)
+                // More than four minutes counts as delayed; 0 to 4 minutes is on time.
+                if (diffMin > 4)
                 {
                     return AppConfig.Instance.Departures_RealtimeDisplayConfig.DelayColorDelayed;
                 }

@@ -112,10 +112,10 @@ namespace BravoVo.ViewModels
         {
             get
             {
-                // Same rule as the full departure row: rounded toward zero, and positive minutes
-                // count as delayed.
+                // Same rule as the full departure row: rounded toward zero, and more than four
+                // minutes count as delayed.
                 long diffMin = (Departure.RealtimeDepartureTime - Departure.PlannedDepartureTime) / 60000;
-                if (diffMin > 0)
+                if (diffMin > 4)
                 {
                     return AppConfig.Instance.Departures_RealtimeDisplayConfig.DelayColorDelayed;
                 }

@@ -50,11 +50,11 @@ namespace BravoVo.ViewModels
                     // the section key.
                     DateTime date = new DateTime(lDate * 10000).Date;
 
-                    List<TripViewModel> relevantViewModelList = GetOrAddViewModelListForDate(date);
+                    List<TripViewModel> relevantViewModelList = Device.InvokeOnMainThreadAsync(() => GetOrAddViewModelListForDate(date)).Result;
                     int indexInSegment = FindIndex(tripViewModel, relevantViewModelList);
                     // Waits for the main-thread insert, so the next trip's index is computed from
                     // updated lists.
-                    System.Threading.EventWaitHandle Wait = new System.Threading.AutoResetEvent(false);
+                    using System.Threading.EventWaitHandle Wait = new System.Threading.AutoResetEvent(false);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         AddToObservableCollection(tripViewModel, date, indexInSegment);
@@ -187,7 +187,7 @@ namespace BravoVo.ViewModels
                     // Positions are worked out within the alternatives list only, not across the
                     // date sections.
                     int indexInSegment = FindIndex(tripViewModel, _additionalTrips);
-                    System.Threading.EventWaitHandle Wait = new System.Threading.AutoResetEvent(false);
+                    using System.Threading.EventWaitHandle Wait = new System.Threading.AutoResetEvent(false);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         bool inserted = false;
@@ -232,8 +232,7 @@ namespace BravoVo.ViewModels
         public override void Clear()
         {
             base.Clear();
-            // _additionalTrips is not reset here, so alternatives from earlier calls stay in the
-            // list used for positions.
+            _additionalTrips.Clear();
             _tripsByDateSegments.Clear();
         }
     }

@@ -24,8 +24,8 @@ namespace BravoVo.Views
         string _storeUrl = string.Empty;
 
         /// <summary>
-        /// Odv must carry CoordInfoDetail with a Station. Several members read it without null
-        /// checks while the layout is built.
+        /// Without CoordInfoDetail or its Station the view shows no address, no vehicles, no free
+        /// car and a disabled booking button.
         /// </summary>
         public RALSATOStadtmobilModeSharerContentView(Odv odv)
         {
@@ -110,10 +110,10 @@ namespace BravoVo.Views
             };
             availableVehicleCount.Text = I18n.Get("ModeSharing_AvailableVehicleCount", null);
 
-            // FreeVehicles must contain a "car" key here. This line has no null guard, so a
-            // missing station or key throws during construction, even though the address block
-            // above checks for null.
-            availableVehicleCount.Text = availableVehicleCount.Text.Replace("-count-", Odv.CoordInfoDetail.Station.FreeVehicles["car"].ToString());
+            // A missing station or "car" entry counts as no free car.
+            int freeCars = 0;
+            Odv.CoordInfoDetail?.Station?.FreeVehicles?.TryGetValue("car", out freeCars);
+            availableVehicleCount.Text = availableVehicleCount.Text.Replace("-count-", freeCars.ToString());
 
             descriptionLayout.Children.Add(descriptionTitle);
             descriptionLayout.Children.Add(descriptionText);
@@ -188,14 +188,14 @@ namespace BravoVo.Views
             // try to find app2app url
             try
             {
-                // On Android with an empty AndroidURI, execution falls into the else branch and
-                // uses the iOS URI if one is present, along with the iOS store URL.
+                // The iOS URI is used on other platforms only; on Android with an empty AndroidURI
+                // the store fallback below applies.
                 if (Device.RuntimePlatform == "Android" && !string.IsNullOrEmpty(Odv.CoordInfoDetail.Station.AndroidURI))
                 {
                     _app2appUrl = Odv.CoordInfoDetail.Station.AndroidURI;
                     _storeUrl = ModeSharingManager.Instance.GetProvider(Odv.CoordInfoDetail.ProviderID).StoreUrl_Android;
                 }
-                else if (!string.IsNullOrEmpty(Odv.CoordInfoDetail.Station.IosURI))
+                else if (Device.RuntimePlatform != "Android" && !string.IsNullOrEmpty(Odv.CoordInfoDetail.Station.IosURI))
                 {
                     _app2appUrl = Odv.CoordInfoDetail.Station.IosURI;
                     _storeUrl = ModeSharingManager.Instance.GetProvider(Odv.CoordInfoDetail.ProviderID).StoreUrl_Ios;
@@ -258,9 +258,8 @@ namespace BravoVo.Views
             buttonLayout.Children.Add(disclaimerLabel);
 
             // Disabling the whole layout also disables the terms link, not just booking, when the
-            // station lists no vehicles. A null Vehicles collection throws here, because this
-            // access has no null guard unlike the one in the vehicle list.
-            if (Odv.CoordInfoDetail.Station.Vehicles.Count == 0)
+            // station lists no vehicles. Without a station or vehicle list nothing is disabled.
+            if (Odv.CoordInfoDetail?.Station?.Vehicles?.Count == 0)
             {
                 buttonLayout.IsEnabled = false;
             }

@@ -143,7 +143,7 @@ namespace BravoVo.Views
             else if ((_tripEvent.Notes != null && _tripEvent.Notes.Count > 0) || (_tripEvent.Reports != null && _tripEvent.Reports.Count > 0))
             {
                 //hide hints if participant is stadtmobil
-                if (!_tripEvent.Line.Number.Equals("stadtmobil"))
+                if (!"stadtmobil".Equals(_tripEvent.Line?.Number))
                 {
                     _availableActions.Add(I18n.Get("TripDetail_ActionSheetEntry_ShowHints"));
                 }
@@ -163,7 +163,7 @@ namespace BravoVo.Views
                 _availableActions.Add(I18n.Get("TripDetail_ActionSheetEntry_ShowOnMap"));
             }
 
-            if (_enableTripPageFeatures && _tripEvent.Line.EfaLineID != null && !_tripEvent.IsITEvent)
+            if (_enableTripPageFeatures && _tripEvent.Line?.EfaLineID != null && !_tripEvent.IsITEvent)
             {
                 //hide calculate without line option if participant is contained in MotBlackList_CalculateWithoutLine
                 if (CompanionAppConfig.Instance.TripDetails_MotBlackList_CalculateWithoutLine == null || !CompanionAppConfig.Instance.TripDetails_MotBlackList_CalculateWithoutLine.Contains(_tripEvent.Line.MotTypeOrCode))
@@ -193,7 +193,7 @@ namespace BravoVo.Views
 
             // Adds the surrounding map for the first link labelled "SM" only; the return ends the
             // method after adding it.
-            if (_tripEvent.Location.Links != null && _tripEvent.Location.Links.Count > 0)
+            if (_tripEvent.Location?.Links != null && _tripEvent.Location.Links.Count > 0)
             {
                 string activeEfaKey = ProfileManager.Instance.GetActiveEfaKey();
                 // The base URL comes from the config of the active profile; a null prefix skips

@@ -428,7 +428,7 @@ private View GetStadtmobilBookingView(BookingInfo bookingInfo, Odv vehicleInfo)
 			}
 				
 		// show stadtmobil available car count
-		if (vehicleInfo.CoordInfoDetail?.Station?.FreeVehicles?["car"] != null){
+		if (vehicleInfo.CoordInfoDetail?.Station?.FreeVehicles?.ContainsKey("car") == true){
 				Label carCountLabelLayout = new Label
 				{
 					Margin = new Thickness(0, 5),
@@ -526,7 +526,7 @@ private View GetStadtmobilButtonView(Odv vehicleInfo)
 			gridButton.Children.Add(lblDisclaimer, 0, 2);
 
 			// Check if vehicle still available
-			if (vehicleInfo.CoordInfoDetail.Station.Vehicles.Count == 0)
+			if (vehicleInfo.CoordInfoDetail?.Station?.Vehicles?.Count == 0)
 			{
 				gridButton.IsEnabled = false;
 			}

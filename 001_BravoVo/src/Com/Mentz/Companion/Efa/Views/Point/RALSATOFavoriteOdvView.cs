@@ -101,8 +101,7 @@ namespace Com.Mentz.Companion.Efa.Views.Point
             // place.
             distanceLabel.SetValue(Grid.RowSpanProperty, 2);
             distanceLabel.SetBinding(Label.TextProperty, "DistanceFromCurrentPositionText");
-            // This automation id is the same one the place label uses.
-            distanceLabel.SetAutomationProperties("FavouriteOdvView.Label.PlaceName", null, null);
+            distanceLabel.SetAutomationProperties("FavouriteOdvView.Label.Distance", null, null);
             Children.Add(distanceLabel);
 
             Image iconImage2 = new Image
