@@ -26,7 +26,9 @@ namespace BravoVo.Tests
         protected static List<RALSATOTripViewModel> Rows() => ((IEnumerable<object>)BindableLayout.GetItemsSource(Find(Shown, "TripPage.Results"))).Cast<RALSATOTripViewModel>().ToList();
 
         /// <summary>The results' departure times, each section header by its kind.</summary>
-        protected static string Sections() => string.Join(" ", Rows().Select(r => r.ViewType == TripViewModel.TripViewType.Normal ? r.TripDepartureTime : r.ViewType.ToString()));
+        protected static string Sections() => Sections(Rows());
+
+        protected static string Sections(IEnumerable<RALSATOTripViewModel> rows) => string.Join(" ", rows.Select(r => r.ViewType == TripViewModel.TripViewType.Normal ? r.TripDepartureTime : r.ViewType.ToString()));
 
         protected static Host Search()
         {
@@ -100,7 +102,7 @@ namespace BravoVo.Tests
             results.Clear();
             results.AddAlternativeItems(alternatives());
 
-            Assert.Equal("Additional 09:00 10:15", string.Join(" ", results.Items.Cast<RALSATOTripViewModel>().Select(r => r.ViewType == TripViewModel.TripViewType.Normal ? r.TripDepartureTime : r.ViewType.ToString())));
+            Assert.Equal("Additional 09:00 10:15", Sections(results.Items.Cast<RALSATOTripViewModel>()));
         }
 
         [Theory]
