@@ -64,9 +64,8 @@ namespace BravoVo.ViewModels
                 DateTimeSetting dateTimeSetting = (DateTimeSetting)GlobalDataManager.Instance.GetGlobalValue("DateTimeSetting");
                 // A date set by the user in the global DateTimeSetting takes priority over today.
                 DateTime dateTime = (dateTimeSetting != null && dateTimeSetting.Date.HasValue) ? dateTimeSetting.Date.Value : DateTime.Now;
-                // DateTime ticks are 100 ns units, so dividing by 10000 gives milliseconds, the
-                // stamp unit used here.
-                int stamp = DateTimeHelper.GetDateAsInt(dateTime.Date.Ticks / 10000);
+                // Ticks are turned into milliseconds, the stamp unit used here.
+                int stamp = DateTimeHelper.GetDateAsInt(dateTime.Date.Ticks / TimeSpan.TicksPerMillisecond);
                 long daysDiffBetweenDepartureAndToday = DateTimeHelper.GetDays(DateTimeHelper.GetStamp(DateTimeHelper.GetDateAsInt(Departure.DeparturePoint.RealTime), 0) - DateTimeHelper.GetStamp(stamp, 0));
                 // Departures on the reference day, or earlier, show no date.
                 if (daysDiffBetweenDepartureAndToday < 1)

@@ -46,9 +46,9 @@ namespace BravoVo.ViewModels
                     {
                         lDate = tripViewModel.Trip.PlannedDepartureStamp;
                     }
-                    // Stamps are milliseconds, and * 10000 turns them into ticks; .Date then picks
-                    // the section key.
-                    DateTime date = new DateTime(lDate * 10000).Date;
+                    // Stamps are milliseconds, turned into ticks here; .Date then picks the section
+                    // key.
+                    DateTime date = new DateTime(lDate * TimeSpan.TicksPerMillisecond).Date;
 
                     List<TripViewModel> relevantViewModelList = Device.InvokeOnMainThreadAsync(() => GetOrAddViewModelListForDate(date)).Result;
                     int indexInSegment = FindIndex(tripViewModel, relevantViewModelList);

@@ -47,9 +47,8 @@ namespace BravoVo.ViewModels
                 // Weekday abbreviation follows the app culture, not the device culture.
                 builder.Append(PTHeaderDate.ToString("ddd", I18n.CULTURE));
                 builder.Append(" ");
-                // Ticks / 10000 turns 100 ns ticks into milliseconds, the unit the date helper
-                // takes.
-                builder.Append(DateTimeHelper.GetDateString(PTHeaderDate.Ticks / 10000));
+                // Ticks are turned into milliseconds, the unit the date helper takes.
+                builder.Append(DateTimeHelper.GetDateString(PTHeaderDate.Ticks / TimeSpan.TicksPerMillisecond));
 
                 return builder.ToString();
             }
@@ -69,7 +68,7 @@ namespace BravoVo.ViewModels
                 // stored.
                 DateTime serverDate = setting != null && setting.Date != null ? setting.Date.Value : System.DateTime.Now;
                 // Using .Date drops the time of day, so only calendar days are counted.
-                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / 10000);
+                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / TimeSpan.TicksPerMillisecond);
                 // Both sides are stamps at time 0 of their day, so a trip arriving at 00:10
                 // tomorrow counts as one day even if it is only minutes away.
                 long ldays = DateTimeHelper.GetDays(DateTimeHelper.GetStamp(DateTimeHelper.GetDateAsInt(Trip.RealtimeArrivalStamp), 0) - DateTimeHelper.GetStamp(currentDate, 0));
@@ -98,7 +97,7 @@ namespace BravoVo.ViewModels
             {
                 DateTimeSetting setting = (DateTimeSetting)GlobalDataManager.Instance.GetGlobalValue("DateTimeSetting");
                 DateTime serverDate = setting != null && setting.Date != null ? setting.Date.Value : System.DateTime.Now;
-                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / 10000);
+                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / TimeSpan.TicksPerMillisecond);
                 if (DateTimeHelper.GetDays(DateTimeHelper.GetStamp(DateTimeHelper.GetDateAsInt(Trip.RealtimeArrivalStamp), 0) - DateTimeHelper.GetStamp(currentDate, 0)) > 0)
                 {
                     return true;
@@ -180,7 +179,7 @@ namespace BravoVo.ViewModels
             {
                 DateTimeSetting setting = (DateTimeSetting)GlobalDataManager.Instance.GetGlobalValue("DateTimeSetting");
                 DateTime serverDate = setting != null && setting.Date != null ? setting.Date.Value : System.DateTime.Now;
-                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / 10000);
+                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / TimeSpan.TicksPerMillisecond);
                 long ldays = DateTimeHelper.GetDays(DateTimeHelper.GetStamp(DateTimeHelper.GetDateAsInt(Trip.RealtimeDepartureStamp), 0) - DateTimeHelper.GetStamp(currentDate, 0));
                 if (ldays < 1)
                 {
@@ -206,7 +205,7 @@ namespace BravoVo.ViewModels
             {
                 DateTimeSetting setting = (DateTimeSetting)GlobalDataManager.Instance.GetGlobalValue("DateTimeSetting");
                 DateTime serverDate = setting != null && setting.Date != null ? setting.Date.Value : System.DateTime.Now;
-                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / 10000);
+                int currentDate = DateTimeHelper.GetDateAsInt(serverDate.Date.Ticks / TimeSpan.TicksPerMillisecond);
                 if (DateTimeHelper.GetDays(DateTimeHelper.GetStamp(DateTimeHelper.GetDateAsInt(Trip.RealtimeDepartureStamp), 0) - DateTimeHelper.GetStamp(currentDate, 0)) > 0)
                 {
                     return true;
