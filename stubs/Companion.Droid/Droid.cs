@@ -27,7 +27,6 @@ namespace Com.Mentz.Common.Droid
         {
             base.OnCreate();
             DependencyService.Register<IOpenExternalApp, OpenExternalApp>();
-            DependencyService.Register<IDeviceAndAppInfo, DeviceAndAppInfo>();
             DeviceInput.OpenScanner = () => Phone.Current.OnScan = text =>
             {
                 Phone.Current.OnScan = null;
@@ -51,10 +50,6 @@ namespace Com.Mentz.Common.Droid
             Device.OpenUri(uri);
             return true;
         }
-    }
-
-    public class DeviceAndAppInfo : IDeviceAndAppInfo
-    {
     }
 }
 

@@ -66,7 +66,7 @@ namespace BravoVo.ViewModels
                 if (Departure == null)
                     return "";
                 // The date always comes from the planned time, even when realtime differs.
-                return Convert.ToString(DateTimeHelper.GetDateString(Departure.PlannedDepartureTime, "dd.MM.yy"));
+                return DateTimeHelper.GetDateString(Departure.PlannedDepartureTime, "dd.MM.yy");
             }
         }
 

@@ -74,7 +74,7 @@ namespace BravoVo.ViewModels
                 }
                 else
                 {
-                    return Convert.ToString(DateTimeHelper.GetDateString(Departure.DeparturePoint.RealTime, "dd.MM.yy"));
+                    return DateTimeHelper.GetDateString(Departure.DeparturePoint.RealTime, "dd.MM.yy");
                 }
             }
         }

@@ -145,7 +145,7 @@ namespace BravoVo.ViewModels
             {
                 for (int i = 0; i < relevantViewModelList.Count; ++i)
                 {
-                    TripViewModel tripViewModel1 = (TripViewModel)relevantViewModelList[i];
+                    TripViewModel tripViewModel1 = relevantViewModelList[i];
                     if (tripViewModel.Trip.Equals(tripViewModel1))
                     {
                         return -1;

@@ -73,8 +73,6 @@ namespace BravoVo.Views
             var bottom = 0.0;
             var height = HeightRequest;
 
-            var deviceAndAppInfoImpl = DependencyService.Get<IDeviceAndAppInfo>(DependencyFetchTarget.NewInstance);
-
             // On Android and iOS the header is a fixed 56 high with 8 top padding; on other
             // platforms the existing HeightRequest is kept.
             if (Device.RuntimePlatform == Device.Android || Device.RuntimePlatform == Device.iOS)

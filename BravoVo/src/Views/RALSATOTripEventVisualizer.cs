@@ -1068,10 +1068,8 @@ protected void DisclaimerClicked()
 
 		Label locationName = GetLocationNameLabel();
 		wrapperLayout.Children.Add(locationName);	
-		// The margin is reset on every size change. The value set is constant, and the height read
-		// is not used.
+		// The margin is reset on every size change; the value set is constant.
 		locationName.SizeChanged += (s, e) =>{ 
-			var height = locationName.Height;
 			wrapperLayout.Margin = MentzThickness.Thickness( _spacerInstructionViewLeft , _ralsatoLocationNameLabelYMargin, _spacerInstructionViewRight, _spacerInsructionViewSmall);
 		};
 
@@ -1203,7 +1201,6 @@ protected void DisclaimerClicked()
 			// This second label is filled and added only when realtime is shown below the planned
 			// time, which never happens at line change points.
 			Label onlyRealtime = tripEventTimeHelper.GetTimeLabel();
-			long realtimestamp = tripEventTimeHelper.GetRealtimeTimestamp();
 			int delayInMin = DateTimeHelper.GetMinutes(tripEventTimeHelper.GetDelay());
 			
 			RealtimeCustomizer customizer =  CompanionAppConfig.Instance.RealtimeCustomizer;

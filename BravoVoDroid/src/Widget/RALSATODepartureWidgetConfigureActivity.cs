@@ -45,7 +45,6 @@ namespace BravoVo.Droid.Widget
             SetResult(Result.Canceled);
 
             Intent configureIntent = this.Intent;
-            Bundle configureExtras = configureIntent.Extras;
             // When the extra is absent, this falls back to InvalidAppwidgetId rather than
             // throwing.
             _appWidgetId = configureIntent.GetIntExtra(AppWidgetManager.ExtraAppwidgetId, AppWidgetManager.InvalidAppwidgetId);

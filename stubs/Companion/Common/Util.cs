@@ -230,10 +230,6 @@ namespace Com.Mentz.Common.Util
         bool Launch(string url);
     }
 
-    public interface IDeviceAndAppInfo
-    {
-    }
-
     /// <summary>Device inputs the framework waits for: the scanned QR text and the position.</summary>
     public static class DeviceInput
     {

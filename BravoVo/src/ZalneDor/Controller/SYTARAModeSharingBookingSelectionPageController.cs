@@ -124,8 +124,7 @@ namespace ZalneDor.Controller
         {
             ErrorAssistantParameters parameters = new ErrorAssistantParameters();
             parameters.Header = I18n.Get("ModeSharing_Error_" + key + "_Header");
-            var desc = I18n.Get("ModeSharing_Error_" + key + "_Description");
-            parameters.Description = desc;
+            parameters.Description = I18n.Get("ModeSharing_Error_" + key + "_Description");
             parameters.Actions = new List<Action>();
             parameters.ActionLabels = new List<string>();
 
