@@ -145,8 +145,8 @@ namespace BravoVo.ViewModels
             {
                 for (int i = 0; i < relevantViewModelList.Count; ++i)
                 {
-                    TripViewModel tripViewModel1 = relevantViewModelList[i];
-                    if (tripViewModel.Trip.Equals(tripViewModel1))
+                    TripViewModel listItem = relevantViewModelList[i];
+                    if (tripViewModel.Trip.Equals(listItem))
                     {
                         return -1;
                     }
@@ -154,16 +154,16 @@ namespace BravoVo.ViewModels
                     long departureStampForListItem = -1;
                     if (_useRealtime)
                     {
-                        departureStampForListItem = tripViewModel1.Trip.RealtimeDepartureStamp;
+                        departureStampForListItem = listItem.Trip.RealtimeDepartureStamp;
                     }
                     else
                     {
-                        departureStampForListItem = tripViewModel1.Trip.PlannedDepartureStamp;
+                        departureStampForListItem = listItem.Trip.PlannedDepartureStamp;
                     }
 
                     // The new trip goes before the first later trip, or before the first
                     // individual-transport trip when these sort last.
-                    if ((departureStampForListItem > departureStampForNewItem) || (_sortITLast && tripViewModel1.Trip.IsIndividualTransportTrip()))
+                    if ((departureStampForListItem > departureStampForNewItem) || (_sortITLast && listItem.Trip.IsIndividualTransportTrip()))
                     {
                         return i;
                     }

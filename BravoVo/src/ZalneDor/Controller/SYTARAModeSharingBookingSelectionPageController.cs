@@ -54,19 +54,19 @@ namespace ZalneDor.Controller
 
                         // Stays true only if no vehicle has a non-empty class other than
                         // "freight"; vehicles with a null or empty class leave it unchanged.
-                        bool isOtherVehicle = true;
+                        bool onlyFreightVehicles = true;
                         foreach (Odv.Vehicle vehicle in match.CoordInfoDetail.Station.Vehicles)
                         {
                             // ToLower makes the match case-insensitive, so "Freight" and "FREIGHT"
                             // both count as freight.
                             if (!String.IsNullOrEmpty(vehicle.VehicleFuncClass) && !vehicle.VehicleFuncClass.ToLower().Equals("freight"))
                             {
-                                isOtherVehicle = false;
+                                onlyFreightVehicles = false;
                             }
                         }
                         // Filtering runs only when a non-freight vehicle exists, so a station of
                         // only freight vehicles keeps its full list.
-                        if (!isOtherVehicle)
+                        if (!onlyFreightVehicles)
                         {
                             FilterModeSharer(match);
                         }
@@ -77,7 +77,7 @@ namespace ZalneDor.Controller
                         {
                             // With only freight vehicles the hint is shown without awaiting it,
                             // and the station update continues at once.
-                            if (isOtherVehicle)
+                            if (onlyFreightVehicles)
                             {
                                 MainThreadHelper.InvokeOnMainThread(async () =>
                                 {
