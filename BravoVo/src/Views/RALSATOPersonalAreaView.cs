@@ -73,9 +73,9 @@ namespace BravoVo.Views
             // The detail layout is rebuilt on each call, so earlier children and the tap handler's
             // reference point to the new instance afterwards.
             _personalAreaDetailLayout = new StackLayout { BackgroundColor = (Color)Application.Current.Resources["PersonalAreaBackgroundColor"] };
-            View separator1 = GetSeparator();
-            separator1.Margin = MentzThickness.Thickness(10, 4, 10, 4);
-            _personalAreaDetailLayout.Children.Add(separator1);
+            View topSeparator = GetSeparator();
+            topSeparator.Margin = MentzThickness.Thickness(10, 4, 10, 4);
+            _personalAreaDetailLayout.Children.Add(topSeparator);
 
             // A configured maximum of zero hides the favourite stops section entirely.
             if (AppConfig.Instance.PersonalArea_MaxNumberOfOdvs != 0)
@@ -88,9 +88,9 @@ namespace BravoVo.Views
             }
             // The larger bottom margin (26) separates the panel from the content below it; the top
             // separator uses 4.
-            View separator2 = GetSeparator();
-            separator2.Margin = MentzThickness.Thickness(10, 4, 10, 26);
-            _personalAreaDetailLayout.Children.Add(separator2);
+            View bottomSeparator = GetSeparator();
+            bottomSeparator.Margin = MentzThickness.Thickness(10, 4, 10, 26);
+            _personalAreaDetailLayout.Children.Add(bottomSeparator);
 
             // Runs after all children are added so the stored visibility applies to the complete
             // layout.
@@ -148,8 +148,8 @@ namespace BravoVo.Views
 
                 // The state is stored as the string "1" or "0" because it is read back by
                 // comparing with "1".
-                String hasMapRouteSummaryExpanded = _personalAreaDetailLayout.IsVisible ? "1" : "0";
-                ProfileManager.Instance.AddAppSetting("IsPersonalAreaPanelExpanded", hasMapRouteSummaryExpanded);
+                String isPersonalAreaPanelExpanded = _personalAreaDetailLayout.IsVisible ? "1" : "0";
+                ProfileManager.Instance.AddAppSetting("IsPersonalAreaPanelExpanded", isPersonalAreaPanelExpanded);
 
                 _personalAreaExtenderIcon.Rotation = rotation;
                 // The accessibility text describes the next action: "close" while open and "open"
@@ -212,13 +212,13 @@ namespace BravoVo.Views
 
 
             // Refresh reloads the favourite stops and requests a single location update.
-            var gestureRecognizerExtend = new TapGestureRecognizer();
-            gestureRecognizerExtend.Tapped += (s, e) =>
+            var gestureRecognizerRefresh = new TapGestureRecognizer();
+            gestureRecognizerRefresh.Tapped += (s, e) =>
             {
                 base.UpdateOdvView();
                 base.GetLocationOnce();
             };
-            contentView.GestureRecognizers.Add(gestureRecognizerExtend);
+            contentView.GestureRecognizers.Add(gestureRecognizerRefresh);
 
             contentView.Content = contentRefreshIcon;
             return contentView;
@@ -241,14 +241,14 @@ namespace BravoVo.Views
             }; 
             contentEditIcon.SetAutomationProperties("MasterPage.PersonalArea.Image.Edit", I18n.Get("Accessibility_PersonalArea_Edit"));
 
-            var gestureRecognizerExtend = new TapGestureRecognizer();
+            var gestureRecognizerEdit = new TapGestureRecognizer();
             // Opens the management page and then closes the flyout so the new page is visible.
-            gestureRecognizerExtend.Tapped += (s, e) =>
+            gestureRecognizerEdit.Tapped += (s, e) =>
             {
                 NavigationManager.Instance.SwitchToSection(AppConfig.SidebarMenuEntry.PERSONAL_AREA_MANAGEMENT, typeof(PersonalAreaManagementPage));
                 ((FlyoutPage)NavigationManager.Instance.MasterDetailPage).IsPresented = false;
             };
-            contentView.GestureRecognizers.Add(gestureRecognizerExtend);
+            contentView.GestureRecognizers.Add(gestureRecognizerEdit);
 
             contentView.Content = contentEditIcon;
             return contentView;

@@ -24,11 +24,11 @@ namespace BravoVo.Views
             };
             rentButton.SetAutomationProperties("SharingSingleVehicleRentalView.Button.StartRenting");
 
-            var startRentingCommand = new TapGestureRecognizer();
+            var startRentingTapGesture = new TapGestureRecognizer();
             // The command comes from the view's binding context, so the tap only reaches
             // RentalClickCommand when that context is the rental view model.
-            startRentingCommand.SetBinding(TapGestureRecognizer.CommandProperty, nameof(SharingSingleVehicleRentalViewModel.RentalClickCommand));
-            rentButton.GestureRecognizers.Add(startRentingCommand);
+            startRentingTapGesture.SetBinding(TapGestureRecognizer.CommandProperty, nameof(SharingSingleVehicleRentalViewModel.RentalClickCommand));
+            rentButton.GestureRecognizers.Add(startRentingTapGesture);
 
             return rentButton;
         }

@@ -68,8 +68,7 @@ namespace BravoVo.Views
         /// </summary>
         protected override void ConfigureForPlattforms()
         {
-            // left is passed as the top padding value in the Thickness below.
-            var left = 0.0;
+            var top = 0.0;
             var bottom = 0.0;
             var height = HeightRequest;
 
@@ -78,14 +77,14 @@ namespace BravoVo.Views
             if (Device.RuntimePlatform == Device.Android || Device.RuntimePlatform == Device.iOS)
             {
                 height = 56;
-                left = 8;
+                top = 8;
             }
             else if (Device.RuntimePlatform == Device.UWP)
             {
                 IsVisible = false;
             }
 
-            Padding = new Thickness(16, left, 16, bottom);
+            Padding = new Thickness(16, top, 16, bottom);
             HeightRequest = height;
         }
     }

@@ -286,15 +286,15 @@ namespace BravoVo.Views
 
 			if (!string.IsNullOrEmpty(bookingInfo.Label))
 			{
-				Label bookingLabelLayout = new Label()
+				Label bookingLabel = new Label()
 				{
 					Style = _labelSmallStyleForTripDetails,
 					TextColor = (Color)Application.Current.Resources["TripDetailSecondaryTextColor"],
 					Text = bookingInfo.Label
 				};
-				bookingLabelLayout.SetAutomationProperties("ContentView.View.Booking.Label.BookingInfo");
+				bookingLabel.SetAutomationProperties("ContentView.View.Booking.Label.BookingInfo");
 
-				bookingWrapper.Children.Add(bookingLabelLayout);
+				bookingWrapper.Children.Add(bookingLabel);
 			}
 			
 			if (!string.IsNullOrEmpty(bookingInfo.PhoneNumber))
@@ -417,29 +417,29 @@ private View GetStadtmobilBookingView(BookingInfo bookingInfo, Odv vehicleInfo)
 
 			if (!string.IsNullOrEmpty(bookingInfo.Label))
 			{
-				Label bookingLabelLayout = new Label()
+				Label bookingLabel = new Label()
 				{
 					Style = _labelSmallStyleForTripDetails,
 					TextColor = (Color)Application.Current.Resources["TripDetailSecondaryTextColor"],
 					Text = bookingInfo.Label
 				};
-				bookingLabelLayout.SetAutomationProperties("ContentView.View.Booking.Label.BookingInfo");
-				bookingWrapper.Children.Add(bookingLabelLayout);
+				bookingLabel.SetAutomationProperties("ContentView.View.Booking.Label.BookingInfo");
+				bookingWrapper.Children.Add(bookingLabel);
 			}
 				
 		// show stadtmobil available car count
 		if (vehicleInfo.CoordInfoDetail?.Station?.FreeVehicles?.ContainsKey("car") == true){
-				Label carCountLabelLayout = new Label
+				Label carCountLabel = new Label
 				{
 					Margin = new Thickness(0, 5),
 					Style = _labelSmallStyleForTripDetails,
 					TextColor = (Color)Application.Current.Resources["TripDetailSecondaryTextColor"]
 				};
-				carCountLabelLayout.Text = I18n.Get("ModeSharing_AvailableVehicleCount");
+				carCountLabel.Text = I18n.Get("ModeSharing_AvailableVehicleCount");
 				// The "-count-" placeholder in the localized template is replaced by the free car
 				// count. For example, 3 gives the template text with "3" in its place.
-				carCountLabelLayout.Text = carCountLabelLayout.Text.Replace("-count-", _tripEvent.VehicleInfo.CoordInfoDetail.Station.FreeVehicles["car"].ToString());
-				bookingWrapper.Children.Add(carCountLabelLayout);			
+				carCountLabel.Text = carCountLabel.Text.Replace("-count-", _tripEvent.VehicleInfo.CoordInfoDetail.Station.FreeVehicles["car"].ToString());
+				bookingWrapper.Children.Add(carCountLabel);			
 				}
 					
 					wrapperLayout.Children.Add(bookingWrapper);
@@ -726,7 +726,7 @@ protected void DisclaimerClicked()
 			distanceAndDurationLabel.Text = distanceAndDurationText;
 			return distanceAndDurationLabel;
 		}
-		string duration2 = DateTimeHelper.GetDurationStringFromDuration(_tripEvent.Successor.PlannedTime - _tripEvent.PlannedTime);
+		string durationToSuccessor = DateTimeHelper.GetDurationStringFromDuration(_tripEvent.Successor.PlannedTime - _tripEvent.PlannedTime);
 
 		Label extenderLabel = new Label()
 		{
@@ -740,7 +740,7 @@ protected void DisclaimerClicked()
 		// events show "4" in place of "-Count-".
 		string extenderText = I18n.Get("TripDetail_ExtenderView_CountAndDurationTemplate");
 		extenderText = extenderText.Replace("-Count-", _tripEvent.ChildEvents.Count.ToString());
-		extenderText = extenderText.Replace("-Duration-", duration2);
+		extenderText = extenderText.Replace("-Duration-", durationToSuccessor);
 		extenderLabel.Text = extenderText;
 		return extenderLabel;
 	} 
@@ -775,16 +775,16 @@ protected void DisclaimerClicked()
 		// matching "direction_" image.
 		turnDirectionImage.Source = ImageHelper.GetImageSource("direction_" + _tripEvent.ActionName.ToLower(), true);
 
-		Label labelEnterVehicleInstruction = new Label
+		Label labelTurnInstruction = new Label
 		{
 			Style = _labelSmallStyleForTripDetails,
 			Text = GetWalkInstructionString()
 
 			};
-		labelEnterVehicleInstruction.SetAutomationProperties("ContentView.View.PassThroughStopWalkInstruction.Label.TurnInstruction");
+		labelTurnInstruction.SetAutomationProperties("ContentView.View.PassThroughStopWalkInstruction.Label.TurnInstruction");
 
 		gridInstructionFooter.Children.Add(turnDirectionImage, 0, 0);
-		gridInstructionFooter.Children.Add(labelEnterVehicleInstruction, 1, 0);
+		gridInstructionFooter.Children.Add(labelTurnInstruction, 1, 0);
 		return gridInstructionFooter;
     	}
     	
@@ -795,7 +795,7 @@ protected void DisclaimerClicked()
     	 
     	protected override View GetPassThroughStopVehicleInstructionView()
     	{
-		StackLayout instructionGrid = new StackLayout { Padding = new Thickness(0, 5, 0, 5), VerticalOptions = LayoutOptions.Fill };
+		StackLayout instructionLayout = new StackLayout { Padding = new Thickness(0, 5, 0, 5), VerticalOptions = LayoutOptions.Fill };
 		Label locationName = new Label()
 		{
 			Text = _tripEvent.Location.FullName,
@@ -803,9 +803,9 @@ protected void DisclaimerClicked()
 			Margin = MentzThickness.Thickness(_ralsatoTabulator + _spacerInstructionViewLeft, _ralsatoLocationNameLabelYMargin-5, _spacerInstructionViewRight, _spacerInsructionViewLarge),
 		};
 		locationName.SetAutomationProperties("ContentView.Label.PassThroughStopVehicleInstruction");
-		instructionGrid.Children.Add(locationName);
-		instructionGrid.GestureRecognizers.Add(CreateTapGestureRecognizerForContextMenu(_tripEvent));
-		return instructionGrid;
+		instructionLayout.Children.Add(locationName);
+		instructionLayout.GestureRecognizers.Add(CreateTapGestureRecognizerForContextMenu(_tripEvent));
+		return instructionLayout;
     	}
     	
     	protected override View GetExitVehicleAndWalkInstructionView()
@@ -909,9 +909,9 @@ protected void DisclaimerClicked()
 	}
 		protected override View GetEndWalkAndReachedDestinationInstructionView()
 		{
-			View xamlWrapper = base.GetEndWalkAndReachedDestinationInstructionView();
-			xamlWrapper.Margin = MentzThickness.Thickness(_spacerInstructionViewLeft, _ralsatoLocationNameLabelYMargin,   _spacerInstructionViewRight, _spacerInsructionViewSmall);
-			return xamlWrapper;    	
+			View wrapper = base.GetEndWalkAndReachedDestinationInstructionView();
+			wrapper.Margin = MentzThickness.Thickness(_spacerInstructionViewLeft, _ralsatoLocationNameLabelYMargin,   _spacerInstructionViewRight, _spacerInsructionViewSmall);
+			return wrapper;    	
 		}
 
     	/**
@@ -920,10 +920,10 @@ protected void DisclaimerClicked()
     	
 	private Grid GetFootWalkDurationWrapper()
 	{
-		Grid costumFootwalkRow = new Grid {Padding = new Thickness(0,10,0,0)};
+		Grid customFootwalkRow = new Grid {Padding = new Thickness(0,10,0,0)};
 
-		costumFootwalkRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_ralsatoTabulator) });
-		costumFootwalkRow.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+		customFootwalkRow.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(_ralsatoTabulator) });
+		customFootwalkRow.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
 		Image indicatorImage = GetMotIcon();
 		indicatorImage.HorizontalOptions = LayoutOptions.Start;
@@ -934,10 +934,10 @@ protected void DisclaimerClicked()
 		// The padding is zeroed so the duration text lines up with the icon in the first column.
 		durationWrapper.Padding = new Thickness(0,0,0,0);
 
-		costumFootwalkRow.Children.Add(indicatorImage, 0, 0);
-		costumFootwalkRow.Children.Add(durationWrapper, 1, 0);
+		customFootwalkRow.Children.Add(indicatorImage, 0, 0);
+		customFootwalkRow.Children.Add(durationWrapper, 1, 0);
 
-		return costumFootwalkRow;
+		return customFootwalkRow;
 	}
 	
 	protected override StackLayout GetFootwalkLengthAndWaitingTimeView()
@@ -1085,14 +1085,14 @@ protected void DisclaimerClicked()
 		};
 		indicatorImage.SetAutomationProperties("ContentView.View.ConnectionInfo97Instruction.Image.ConnectionInfo97");
 
-		Label connectionString = new Label () { 
+		Label connectionInfoLabel = new Label () { 
 			Text = I18n.Get("TripDetail_ConnectionInfo97"),
 			Style = _labelSmallStyleForTripDetails
 		};
-		connectionString.SetAutomationProperties("ContentView.View.ConnectionInfo97Instruction.Label.Description");
+		connectionInfoLabel.SetAutomationProperties("ContentView.View.ConnectionInfo97Instruction.Label.Description");
 
 		connectionInfo97Grid.Children.Add(indicatorImage,0,0);
-		connectionInfo97Grid.Children.Add(connectionString,1,0);
+		connectionInfo97Grid.Children.Add(connectionInfoLabel,1,0);
 
 		wrapperLayout.Children.Add(connectionInfo97Grid);
 

@@ -69,7 +69,7 @@ namespace BravoVo.Views
 
 
 
-            var image = new Image()
+            var escooterImage = new Image()
             {
                 Margin = MentzThickness.Thickness(6, 0),
                 HeightRequest = 20,
@@ -80,10 +80,10 @@ namespace BravoVo.Views
             // Setting Grid.ColumnProperty here has no effect on placement, because the
             // Children.Add overload below sets the column again (left 1, right 2, top 0, bottom
             // 2), so the icon spans rows 0 and 1.
-            image.SetValue(Grid.ColumnProperty, 1);
-            _wrapperGrid.Children.Add(image, 1, 2, 0, 2);
+            escooterImage.SetValue(Grid.ColumnProperty, 1);
+            _wrapperGrid.Children.Add(escooterImage, 1, 2, 0, 2);
 
-            var image1 = new Image()
+            var joecarImage = new Image()
             {
                 Margin = MentzThickness.Thickness(0, 0, 6, 0),
                 HeightRequest = 20,
@@ -91,10 +91,10 @@ namespace BravoVo.Views
                 Source = ImageHelper.GetImageSource("line_joecar_106"),
                 VerticalOptions = LayoutOptions.Center
             };
-            image1.SetValue(Grid.ColumnProperty, 2);
-            _wrapperGrid.Children.Add(image1, 2, 3, 0, 2);
+            joecarImage.SetValue(Grid.ColumnProperty, 2);
+            _wrapperGrid.Children.Add(joecarImage, 2, 3, 0, 2);
 
-            var image2 = new Image()
+            var nextbikeImage = new Image()
             {
                 Margin = MentzThickness.Thickness(0, 0, 0, 0),
                 HeightRequest = 20,
@@ -102,8 +102,8 @@ namespace BravoVo.Views
                 Source = ImageHelper.GetImageSource("line_vrnnextbike_107"),
                 VerticalOptions = LayoutOptions.Center
             };
-            image2.SetValue(Grid.ColumnProperty, 3);
-            _wrapperGrid.Children.Add(image2, 3, 4, 0, 2);
+            nextbikeImage.SetValue(Grid.ColumnProperty, 3);
+            _wrapperGrid.Children.Add(nextbikeImage, 3, 4, 0, 2);
 
             // The grid becomes the view's content only here, after all children have been added.
             Content = _wrapperGrid;

@@ -62,10 +62,10 @@ namespace BravoVo.Views
 
                 // Sharing codes range from 96 up to this bound. Only the first and last legs use
                 // 98, so a code-99 leg is treated as a sharing leg only in the middle of the trip.
-                int endPltTypeOrCode = 99;
+                int endMotTypeOrCode = 99;
                 if (i == 0 || i == trip.PartialTripCount - 1)
                 {
-                    endPltTypeOrCode = 98;
+                    endMotTypeOrCode = 98;
                 }
 
                 partialTripLayout = new StackLayout
@@ -77,7 +77,7 @@ namespace BravoVo.Views
 
                 // Code 97 is never a sharing leg here, so it always gets an icon.
                 bool isSharingTrip = (currentPartialTrip.Line.MotTypeOrCode >= 96 &&
-                                      currentPartialTrip.Line.MotTypeOrCode <= endPltTypeOrCode &&
+                                      currentPartialTrip.Line.MotTypeOrCode <= endMotTypeOrCode &&
                                       currentPartialTrip.Line.MotTypeOrCode != 97);
 
                 if (!isSharingTrip)
@@ -86,14 +86,14 @@ namespace BravoVo.Views
                     // children, so a sharing leg added before still counts as a previous group.
                     if (flexLayout.Children.Count != 0)
                     {
-                        Label arrLabel = new Label
+                        Label arrowLabel = new Label
                         {
                             Text = ">",
                             Style = Application.Current.Resources["LabelSmallStyle"] as Style,
                             VerticalOptions = LayoutOptions.Center,
                             Margin = MentzThickness.Thickness(5, 0, 5, 0)
                         };
-                        flexLayout.Children.Add(arrLabel);
+                        flexLayout.Children.Add(arrowLabel);
                     }
 
                     ImageSource imageSource = ImageHelper.GetLineImageSource(currentPartialTrip.Line.Number, currentPartialTrip.Line.Net, currentPartialTrip.Line.MotTypeOrCode, currentPartialTrip.Line.Branch);
@@ -131,18 +131,18 @@ namespace BravoVo.Views
                 // Other sharing legs show nothing and leave an empty group.
                 if (currentPartialTrip.Line.MotTypeOrCode < 96 || "vrnnextbike".Equals(lineNumber) || "joecar".Equals(lineNumber) || "stadtmobil".Equals(lineNumber) || "tier".Equals(lineNumber))
                 {
-                    var stopDescription = "";
+                    var motDescription = "";
                     if (currentPartialTrip.Line.Number != null)
                     {
                         // Cuts the text to at most TripView_MaxMotDescriptionLength characters.
-                        stopDescription = currentPartialTrip.Line.Number.Length < AppConfig.Instance.TripView_MaxMotDescriptionLength ?
+                        motDescription = currentPartialTrip.Line.Number.Length < AppConfig.Instance.TripView_MaxMotDescriptionLength ?
                            currentPartialTrip.Line.Number : currentPartialTrip.Line.Number.Substring(0, AppConfig.Instance.TripView_MaxMotDescriptionLength);
                     }
                     if (count <= 3)
                     {
                         Label label = new Label
                         {
-                            Text = stopDescription,
+                            Text = motDescription,
                             Style = Application.Current.Resources["LabelMediumStyle"] as Style,
                             VerticalOptions = LayoutOptions.Center,
                             Margin = MentzThickness.Thickness(4, 0, 0, 0)

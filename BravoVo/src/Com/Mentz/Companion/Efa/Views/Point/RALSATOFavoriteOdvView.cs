@@ -104,15 +104,15 @@ namespace Com.Mentz.Companion.Efa.Views.Point
             distanceLabel.SetAutomationProperties("FavouriteOdvView.Label.Distance", null, null);
             Children.Add(distanceLabel);
 
-            Image iconImage2 = new Image
+            Image favouriteImage = new Image
             {
                 WidthRequest = 24,
                 HeightRequest = 24,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center
             };
-            iconImage2.SetBinding(Image.SourceProperty, "FavouriteIconSource");
-            iconImage2.SetAutomationProperties("FavouriteOdvView.Image.Favourite", null, null);
+            favouriteImage.SetBinding(Image.SourceProperty, "FavouriteIconSource");
+            favouriteImage.SetAutomationProperties("FavouriteOdvView.Image.Favourite", null, null);
 
             // The padding enlarges the tap area around the 24-point favourite icon.
             Grid iconContainer = new Grid()
@@ -124,7 +124,7 @@ namespace Com.Mentz.Companion.Efa.Views.Point
 
             iconContainer.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             iconContainer.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            iconContainer.Children.Add(iconImage2);
+            iconContainer.Children.Add(favouriteImage);
             iconContainer.SetValue(Grid.RowSpanProperty, 2);
             // Column 3 is Auto, so the container sizes to the icon plus its padding.
             iconContainer.SetValue(Grid.ColumnProperty, 3);
