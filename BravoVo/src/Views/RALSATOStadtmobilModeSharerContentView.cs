@@ -190,12 +190,12 @@ namespace BravoVo.Views
             {
                 // The iOS URI is used on other platforms only; on Android with an empty AndroidURI
                 // the store fallback below applies.
-                if (Device.RuntimePlatform == "Android" && !string.IsNullOrEmpty(Odv.CoordInfoDetail.Station.AndroidURI))
+                if (Device.RuntimePlatform == Device.Android && !string.IsNullOrEmpty(Odv.CoordInfoDetail.Station.AndroidURI))
                 {
                     _app2appUrl = Odv.CoordInfoDetail.Station.AndroidURI;
                     _storeUrl = ModeSharingManager.Instance.GetProvider(Odv.CoordInfoDetail.ProviderID).StoreUrl_Android;
                 }
-                else if (Device.RuntimePlatform != "Android" && !string.IsNullOrEmpty(Odv.CoordInfoDetail.Station.IosURI))
+                else if (Device.RuntimePlatform != Device.Android && !string.IsNullOrEmpty(Odv.CoordInfoDetail.Station.IosURI))
                 {
                     _app2appUrl = Odv.CoordInfoDetail.Station.IosURI;
                     _storeUrl = ModeSharingManager.Instance.GetProvider(Odv.CoordInfoDetail.ProviderID).StoreUrl_Ios;
@@ -206,7 +206,7 @@ namespace BravoVo.Views
                 if (string.IsNullOrEmpty(_app2appUrl))
                 {
                     _storeUrl = "";
-                    if (Device.RuntimePlatform == "Android")
+                    if (Device.RuntimePlatform == Device.Android)
                     {
                         _app2appUrl = ModeSharingManager.Instance.GetProvider(Odv.CoordInfoDetail.ProviderID).StoreUrl_Android;
                     }

@@ -479,7 +479,7 @@ private View GetStadtmobilButtonView(Odv vehicleInfo)
 				// empty. This includes a missing CoordInfoDetail or an unknown provider.
 				try {
 					// Every platform other than Android gets the iOS store URL.
-					if (Device.RuntimePlatform == "Android"){
+					if (Device.RuntimePlatform == Device.Android){
 						_storeLink = ModeSharingManager.Instance.GetProvider(_tripEvent.VehicleInfo.CoordInfoDetail.ProviderID).StoreUrl_Android;
 					} else {
 						_storeLink = ModeSharingManager.Instance.GetProvider(_tripEvent.VehicleInfo.CoordInfoDetail.ProviderID).StoreUrl_Ios;
@@ -652,7 +652,7 @@ protected void DisclaimerClicked()
 			WidthRequest = 18,
 		};
 		_extendImage.SetAutomationProperties("ContentView.View.Extender.Image.ExtenderIcon");
-			if (Device.RuntimePlatform == "UWP")
+			if (Device.RuntimePlatform == Device.UWP)
 			{
 				// Fehler in Release Mode: Icon wird nicht zentriert, manuelle Korrektur soll bis zu finalen Lösung helfen
 				_extendImage.Margin = MentzThickness.Thickness(0, 5, 0, 0);
